@@ -1,0 +1,153 @@
+// Stand-in for the RAIN AI asset's rig and AI core: memory, motor, navigator and custom elements run each frame.
+using System;
+using System.Collections.Generic;
+using RAIN.Memory;
+using RAIN.Motion;
+using RAIN.Navigation;
+using UnityEngine;
+
+namespace RAIN.Core
+{
+    /// <summary>
+    /// Holds an AI. Each frame it calls AIInit once on each custom element, then Pre and then Post on
+    /// every element. The rig sits on a child of the character, so the AI's body is the rig's parent
+    /// object (or the rig's own object when it has no parent).
+    /// </summary>
+    public class AIRig : MonoBehaviour
+    {
+        private AI m_ai;
+
+        /// <summary>The rig's AI.</summary>
+        public AI AI
+        {
+            get
+            {
+                // A clone of a rig (Instantiate) gets its own copy of the AI it was cloned from.
+                if (m_ai == null) m_ai = new AI(this);
+                else if (m_ai.Rig != this) m_ai = m_ai.CloneFor(this);
+                return m_ai;
+            }
+        }
+
+        private void Update()
+        {
+            AI.Think();
+        }
+    }
+
+    /// <summary>
+    /// The character's AI: working memory, motor, navigator and custom elements.
+    /// </summary>
+    public class AI
+    {
+        private List<CustomAIElement> m_elements = new List<CustomAIElement>();
+
+        internal AI(AIRig rig)
+        {
+            Rig = rig;
+            WorkingMemory = new BasicMemory();
+            Motor = new BasicMotor();
+            Navigator = new BasicNavigator();
+        }
+
+        internal AIRig Rig { get; private set; }
+
+        /// <summary>The character object: the rig's parent, or the rig's object without one.</summary>
+        public GameObject Body
+        {
+            get { return Rig.transform.parent != null ? Rig.transform.parent.gameObject : Rig.gameObject; }
+        }
+
+        /// <summary>Named values the elements and behaviour share.</summary>
+        public RAINMemory WorkingMemory { get; private set; }
+
+        /// <summary>Movement settings.</summary>
+        public RAINMotor Motor { get; private set; }
+
+        /// <summary>Path finding settings.</summary>
+        public RAINNavigator Navigator { get; private set; }
+
+        /// <summary>Scene: adds a custom element; it is initialized in the next rig update.</summary>
+        public void AddCustomElement(CustomAIElement element)
+        {
+            element.AI = this;
+            m_elements.Add(element);
+        }
+
+        /// <summary>The first custom element of type T, or null.</summary>
+        public T GetCustomElement<T>() where T : CustomAIElement
+        {
+            foreach (CustomAIElement element in m_elements)
+            {
+                T match = element as T;
+                if (match != null) return match;
+            }
+            return null;
+        }
+
+        internal void Think()
+        {
+            CustomAIElement[] elements = m_elements.ToArray();
+            foreach (CustomAIElement element in elements)
+            {
+                if (element.m_initialized) continue;
+                element.m_initialized = true;
+                element.AIInit();
+            }
+            foreach (CustomAIElement element in elements) element.Pre();
+            foreach (CustomAIElement element in elements) element.Post();
+        }
+
+        internal AI CloneFor(AIRig rig)
+        {
+            AI clone = (AI)MemberwiseClone();
+            clone.Rig = rig;
+            clone.WorkingMemory = WorkingMemory.Clone();
+            clone.Motor = Motor.Clone();
+            clone.Navigator = Navigator.Clone();
+            clone.m_elements = m_elements.ConvertAll(e => e.CloneFor(clone));
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// Base of the scene's custom AI elements.
+    /// </summary>
+    public class CustomAIElement
+    {
+        internal bool m_initialized;
+
+        /// <summary>The AI the element belongs to.</summary>
+        public AI AI { get; internal set; }
+
+        /// <summary>Called once, before the element's first Pre.</summary>
+        public virtual void AIInit() { }
+
+        /// <summary>Called each frame before the AI acts.</summary>
+        public virtual void Pre() { }
+
+        /// <summary>Called each frame after the AI acts.</summary>
+        public virtual void Post() { }
+
+        internal CustomAIElement CloneFor(AI ai)
+        {
+            CustomAIElement clone = (CustomAIElement)MemberwiseClone();
+            clone.AI = ai;
+            clone.m_initialized = false;
+            return clone;
+        }
+    }
+
+    /// <summary>Names a custom element class for the AI editor.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RAINElementAttribute : Attribute
+    {
+        public RAINElementAttribute(string aName)
+        {
+            Name = aName;
+        }
+
+        /// <summary>The element's display name.</summary>
+        public string Name { get; private set; }
+    }
+}
