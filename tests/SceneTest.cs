@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the scene tests: a reset engine and the example's scene, built by the same code the
+/// example runs.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected SceneTest()
+    {
+        EngineLoop.Reset();
+        GameScene.Build();
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+    }
+
+    protected static void Frames(int count) { Commands.Frames(count); }
+
+    protected static void Press(string button) { Commands.Press(button); }
+
+    protected static T Find<T>(string path) where T : Component
+    {
+        return GameObject.Find(path).GetComponent<T>();
+    }
+}
