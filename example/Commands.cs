@@ -100,11 +100,8 @@ public static class Commands
     {
         Type type = FindType(a[1]) ?? throw new ArgumentException("unknown type " + a[1]);
         string[] raw = a.Skip(2).ToArray();
-        if (raw.Length == 0 && typeof(ScriptableObject).IsAssignableFrom(type))
-            Last = ScriptableObject.CreateInstance(type);
-        else
+        Last = null;
         {
-            Last = null;
             foreach (ConstructorInfo c in type.GetConstructors())
             {
                 object[] values;
@@ -119,7 +116,7 @@ public static class Commands
     {
         GameObject target = FindObject(path);
         GameObject from = fromPath != null ? FindObject(fromPath) : target;
-        PointerEventData data = new PointerEventData(null);
+        PointerEventData data = new PointerEventData();
         data.position = new Vector2(target.transform.position.x, target.transform.position.y);
         data.pointerDrag = from;
         foreach (Component c in target.GetComponents<Component>())

@@ -50,6 +50,7 @@ namespace Beldavik.UI
         /// </summary>
         public void UpdateTracker()
         {
+            ClearTracker();
             string[] questList = QuestLog.GetAllQuests();
             for (int i = 0; i < questList.Length; ++i)
             {

@@ -1,0 +1,22 @@
+using System;
+
+namespace Beldavik.Saving
+{
+    /// <summary>
+    /// Saved look of one player class: gender and the customizable body values.
+    /// </summary>
+    [Serializable]
+    public class CustomizationSaveData
+    {
+        public PlayerGender gender;
+        public float breastSize;
+        public float upperWeight;
+        public float lowerWeight;
+        public float waist;
+        public float noseSize;
+        public float noseInclination;
+        public float jawSize;
+        public float mouthSize;
+        public float height;
+    }
+}

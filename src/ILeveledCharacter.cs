@@ -1,0 +1,7 @@
+/// <summary>
+/// A character that has a level.
+/// </summary>
+public interface ILeveledCharacter
+{
+    int Level { get; }
+}

@@ -1,0 +1,146 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Holds the player's three classes, builds their avatars under the player at start and switches
+/// between the unlocked ones. Sits on the player root after PlayerCharacter (whose Awake sets the
+/// level the classes' stats are calculated with).
+/// </summary>
+public class PlayerClassManager : MonoBehaviour
+{
+    [SerializeField]
+    private PlayerClass m_warrior;
+
+    [SerializeField]
+    private PlayerClass m_ranger;
+
+    [SerializeField]
+    private PlayerClass m_mage;
+
+    [SerializeField]
+    private bool m_isWarriorUnlocked = true;
+
+    [SerializeField]
+    private bool m_isRangerUnlocked = true;
+
+    [SerializeField]
+    private bool m_isMageUnlocked = true;
+
+    /// <summary>
+    /// The class the player starts as.
+    /// </summary>
+    [SerializeField]
+    private PlayerClassType m_startClass = PlayerClassType.Warrior;
+
+    private PlayerClass m_currentClass;
+    private PlayerCharacter m_character;
+
+    public PlayerClass CurrentClass
+    {
+        get { return m_currentClass; }
+    }
+
+    /// <summary>
+    /// Initializes every class, generates its avatar as a child of the player and shows only the
+    /// start class's model.
+    /// </summary>
+    private void Awake()
+    {
+        m_character = GetComponent<PlayerCharacter>();
+
+        ForEachClass((PlayerClass playerClass) =>
+        {
+            playerClass.skills = new Skill[SkillManager.EquipSlotCount];
+            playerClass.Initialize(m_character);
+            PlayerAvatarUtils.GenerateAvatar(playerClass);
+
+            Transform avatar = playerClass.umaDynamicAvatar.transform;
+            avatar.SetParent(transform, false);
+            avatar.localPosition = Vector3.zero;
+            avatar.localRotation = Quaternion.identity;
+            avatar.gameObject.SetActive(false);
+        });
+
+        m_currentClass = GetPlayerClass(m_startClass);
+        Activate(m_currentClass);
+    }
+
+    public PlayerClass GetPlayerClass(PlayerClassType type)
+    {
+        switch (type)
+        {
+            case PlayerClassType.Warrior: return m_warrior;
+            case PlayerClassType.Ranger: return m_ranger;
+        }
+
+        return m_mage;
+    }
+
+    public bool IsPlayerClassUnlocked(PlayerClassType type)
+    {
+        switch (type)
+        {
+            case PlayerClassType.Warrior: return m_isWarriorUnlocked;
+            case PlayerClassType.Ranger: return m_isRangerUnlocked;
+        }
+
+        return m_isMageUnlocked;
+    }
+
+    /// <summary>
+    /// Switches to an unlocked class and sends OnPlayerClassChanged to the player. Choosing the
+    /// current class, or a locked one, does nothing.
+    /// </summary>
+    public void ChangeClass(PlayerClassType type)
+    {
+        PlayerClass playerClass = GetPlayerClass(type);
+        if (playerClass == null || playerClass == m_currentClass || !IsPlayerClassUnlocked(type))
+        {
+            return;
+        }
+
+        m_currentClass.umaDynamicAvatar.gameObject.SetActive(false);
+        m_currentClass = playerClass;
+        Activate(m_currentClass);
+
+        SendMessage("OnPlayerClassChanged", SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>
+    /// Switches to the next unlocked class, in Warrior, Ranger, Mage order.
+    /// </summary>
+    public void CycleClass()
+    {
+        int count = Enum.GetValues(typeof(PlayerClassType)).Length;
+        for (int i = 1; i < count; ++i)
+        {
+            var type = (PlayerClassType)(((int)m_currentClass.Type + i) % count);
+            if (GetPlayerClass(type) != null && IsPlayerClassUnlocked(type))
+            {
+                ChangeClass(type);
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs the action on every class the player has.
+    /// </summary>
+    public void ForEachClass(Action<PlayerClass> action)
+    {
+        foreach (PlayerClass playerClass in new PlayerClass[] { m_warrior, m_ranger, m_mage })
+        {
+            if (playerClass != null)
+            {
+                action(playerClass);
+            }
+        }
+    }
+
+    private void Activate(PlayerClass playerClass)
+    {
+        m_character.SetPlayerClass(playerClass);
+        playerClass.umaDynamicAvatar.gameObject.SetActive(true);
+        playerClass.controller.OnClassActivated();
+    }
+}

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Every class's skills. Each skill has a blank icon named after it and three ranks
+/// unlocked at levels 1, 5 and 10.
+/// </summary>
+public static class SkillDatabase
+{
+    private static List<Skill> s_warriorSkills;
+    private static List<Skill> s_rangerSkills;
+    private static List<Skill> s_mageSkills;
+
+    static SkillDatabase()
+    {
+        Reset();
+    }
+
+    public static List<Skill> WarriorSkills
+    {
+        get { return s_warriorSkills; }
+    }
+
+    public static List<Skill> RangerSkills
+    {
+        get { return s_rangerSkills; }
+    }
+
+    public static List<Skill> MageSkills
+    {
+        get { return s_mageSkills; }
+    }
+
+    /// <summary>
+    /// The skill list of a class.
+    /// </summary>
+    public static List<Skill> GetSkills(PlayerClassType playerClass)
+    {
+        switch (playerClass)
+        {
+            case PlayerClassType.Warrior: return s_warriorSkills;
+            case PlayerClassType.Ranger: return s_rangerSkills;
+        }
+
+        return s_mageSkills;
+    }
+
+    /// <summary>
+    /// Rebuilds the lists with every skill locked, for a new game.
+    /// </summary>
+    public static void Reset()
+    {
+        s_warriorSkills = Build("Damage", "Slasher", "Heavy Smash", "Courage", "Life or Death", "Ground Breaker", "Execute", "Defence", "Spinner", "Shield Bash");
+        s_rangerSkills = Build("Damage", "Ice Shot", "Poison Shot", "Brave", "Rain of Arrows", "Deadly Shot", "Shackle", "Fire Shot", "Precision Shot", "Blast", "Incinerate");
+        s_mageSkills = Build("Power", "Protection", "Fire Ball", "Faith", "Sky on Fire", "Life", "Deep Burn", "Storm", "Burn Down", "Shock Wave", "Ice Fissure", "Lightning Strike");
+    }
+
+    private static List<Skill> Build(string effect, params string[] names)
+    {
+        var skills = new List<Skill>();
+        for (int i = 0; i < names.Length; ++i)
+        {
+            var ranks = new List<SkillRank>
+            {
+                new SkillRank(string.Format("{0} 120%, energy 10", effect), 1, 100, 10),
+                new SkillRank(string.Format("{0} 150%, energy 15", effect), 5, 300, 15),
+                new SkillRank(string.Format("{0} 200%, energy 20", effect), 10, 600, 20)
+            };
+            skills.Add(new Skill(i, names[i], new Sprite { name = names[i] }, ranks));
+        }
+        return skills;
+    }
+}
