@@ -64,6 +64,24 @@ namespace PixelCrushers.DialogueSystem
             }
         }
 
+        /// <summary>Host: names of the sequencer commands still running, e.g. "Speak".</summary>
+        public static string[] RunningCommands
+        {
+            get
+            {
+                if (s_sequencer == null) return new string[0];
+                return Array.ConvertAll(s_sequencer.GetComponents<SequencerCommand>(), c => c.GetType().Name.Substring("SequencerCommand".Length));
+            }
+        }
+
+        /// <summary>Host: shows a conversation line spoken by speaker through the scene's dialogue UI.</summary>
+        public static void ShowSubtitle(Transform speaker, string text)
+        {
+            UnityUIDialogueUI dialogueUI = UnityEngine.Object.FindObjectOfType<UnityUIDialogueUI>();
+            if (dialogueUI == null) Debug.LogWarning("Dialogue System: no dialogue UI in the scene");
+            else dialogueUI.ShowSubtitle(new Subtitle(speaker, text));
+        }
+
         private static Type FindCommandType(string name)
         {
             Type found;

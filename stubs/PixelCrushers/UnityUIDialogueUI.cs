@@ -49,13 +49,16 @@ namespace PixelCrushers.DialogueSystem
             m_hideTime = Time.time + duration;
         }
 
+        /// <summary>Ends the bark now: its text hides.</summary>
+        public void Hide()
+        {
+            m_showing = false;
+            if (barkText != null) barkText.gameObject.SetActive(false);
+        }
+
         private void Update()
         {
-            if (m_showing && Time.time >= m_hideTime)
-            {
-                m_showing = false;
-                barkText.gameObject.SetActive(false);
-            }
+            if (m_showing && Time.time >= m_hideTime) Hide();
         }
     }
 

@@ -13,6 +13,12 @@ namespace PixelCrushers.DialogueSystem.ChatMapper
 
         [XmlArray("Actors"), XmlArrayItem("Actor")]
         public List<Actor> Actors = new List<Actor>();
+
+        /// <summary>The title and the actors, e.g. "Talk: 1 Guard, 2 Captain".</summary>
+        public override string ToString()
+        {
+            return Title + ": " + string.Join(", ", Actors.ConvertAll(a => a.ID + " " + a.Name));
+        }
     }
 
     /// <summary>A project actor.</summary>
