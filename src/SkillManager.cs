@@ -119,16 +119,8 @@ public class SkillManager : MonoBehaviour
         return SkillDatabase.GetSkills(playerClass).Find((Skill skill) => skill.ID == skillID);
     }
 
-    /// <summary>
-    /// The class's skill slots, made empty on first use.
-    /// </summary>
     private Skill[] GetSlots(PlayerClassType playerClass)
     {
-        PlayerClass data = m_classManager.GetPlayerClass(playerClass);
-        if (data.skills == null)
-        {
-            data.skills = new Skill[EquipSlotCount];
-        }
-        return data.skills;
+        return m_classManager.GetPlayerClass(playerClass).skills;
     }
 }
