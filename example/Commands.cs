@@ -69,7 +69,11 @@ public static class Commands
             case "call": return CallCommand(a);
             case "get": return Format(GetPath(ResolveTarget(a[1]), a[2]));
             case "set": SetPath(ResolveTarget(a[1]), a[2], a[3]); return null;
-            case "click": FindObject(a[1]).GetComponent<Button>().onClick.Invoke(); return null;
+            case "click":
+                Button button = FindObject(a[1]).GetComponent<Button>();
+                if (!button.interactable) return "not interactable";
+                button.onClick.Invoke();
+                return null;
             case "pointer": Pointer(a[1], a[2], a.Count > 3 ? a[3] : null); return null;
             case "watch": Watch(a[1], a[2]); return "watching " + a[1] + " " + a[2];
             case "new": return NewCommand(a);
@@ -158,6 +162,7 @@ public static class Commands
     public static object ResolveTarget(string text)
     {
         if (text == "$") return Last;
+        if (IsQuoted(text)) text = text.Substring(1, text.Length - 2); // "Main Camera:SimpleRpgCamera"
         int colon = text.LastIndexOf(':');
         if (colon > 0)
         {
@@ -179,6 +184,7 @@ public static class Commands
 
     static GameObject FindObject(string path)
     {
+        if (IsQuoted(path)) path = path.Substring(1, path.Length - 2);
         return GameObject.Find(path) ?? throw new ArgumentException("no object " + path);
     }
 
@@ -214,8 +220,10 @@ public static class Commands
         if (p != null) value = p.GetValue(instance);
         else
         {
-            FieldInfo f = type.GetField(part, Members) ?? throw new ArgumentException("no member " + part + " on " + type.Name);
-            value = f.GetValue(instance);
+            // Private fields of base classes too (FlattenHierarchy leaves them out).
+            FieldInfo f = null;
+            for (Type t = type; f == null && t != null; t = t.BaseType) f = t.GetField(part, Members);
+            value = (f ?? throw new ArgumentException("no member " + part + " on " + type.Name)).GetValue(instance);
         }
         if (index >= 0) value = ((IList)value)[index];
         return value;

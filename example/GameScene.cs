@@ -18,6 +18,12 @@ public static partial class GameScene
     public static GameObject Ground { get; private set; }
     public static GameObject Player { get; private set; }
 
+    /// <summary>The UI root, shared by the areas' screens (made on first use).</summary>
+    public static GameObject UI
+    {
+        get { return GameObject.Find("UI") ?? Root("UI"); }
+    }
+
     /// <summary>Inactive holder of the prefabs: nothing in them runs, and their clones come out active.</summary>
     public static GameObject Prefabs { get; private set; }
 
@@ -41,21 +47,24 @@ public static partial class GameScene
 
         // Each area's part, in scene order (empty until its file exists).
         BuildInterface();
-        BuildWater();
         BuildPlayer();
+        BuildMotion();
         BuildCombat();
+        BuildWater();
         BuildHorse();
         BuildCreatures();
         BuildDialogue();
         BuildSkillScreen();
         BuildInventory();
         BuildAttributes();
+        BuildSaving();
         foreach (GameObject root in s_roots) root.SetActive(true);
     }
 
     static partial void BuildInterface();
     static partial void BuildWater();
     static partial void BuildPlayer();
+    static partial void BuildMotion();
     static partial void BuildCombat();
     static partial void BuildHorse();
     static partial void BuildCreatures();
@@ -63,6 +72,7 @@ public static partial class GameScene
     static partial void BuildSkillScreen();
     static partial void BuildInventory();
     static partial void BuildAttributes();
+    static partial void BuildSaving();
 
     /// <summary>A top-level scene object, switched on when the scene is complete.</summary>
     public static GameObject Root(string name)

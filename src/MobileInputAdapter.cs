@@ -1,25 +1,37 @@
+using TeamUtility.IO;
+
 /// <summary>
-/// Feeds touch controls into the input manager. This build has no touch controls: the keyboard
-/// configuration is always the active one and there is no buffered touch input to clear.
+/// Switches between the keyboard input configuration and the touch one, and clears the touch
+/// controls' axes in the input manager when control is taken away.
 /// </summary>
 public static class MobileInputAdapter
 {
+    private static bool s_isKeyboardConfigurationActive = true;
+
+    /// <summary>
+    /// True while the keyboard configuration is the active one (the default); false for touch.
+    /// </summary>
     public static bool IsKeyboardConfigurationActive
     {
-        get { return true; }
+        get { return s_isKeyboardConfigurationActive; }
+        set { s_isKeyboardConfigurationActive = value; }
     }
 
     /// <summary>
-    /// Clears the touch joystick's movement.
+    /// Zeroes the movement axes.
     /// </summary>
     public static void ResetMotionInput()
     {
+        InputManager.SetAxis("Horizontal", 0f);
+        InputManager.SetAxis("Vertical", 0f);
     }
 
     /// <summary>
-    /// Clears the touch look input.
+    /// Zeroes the look axes.
     /// </summary>
     public static void ResetMouseMotion()
     {
+        InputManager.SetAxis("Mouse X", 0f);
+        InputManager.SetAxis("Mouse Y", 0f);
     }
 }

@@ -19,6 +19,12 @@ public abstract class PlayerMotionController : MonoBehaviour
     [SerializeField]
     private float m_stopSwimDepth = 1.0f;
 
+    /// <summary>
+    /// Depth of the root below the water surface past which a swimmer is under water.
+    /// </summary>
+    [SerializeField]
+    private float m_underWaterDepth = 1.5f;
+
     private PlayerController m_playerController;
     private Animator m_animator;
     private PlayerLandMotor m_landMotor;
@@ -31,7 +37,7 @@ public abstract class PlayerMotionController : MonoBehaviour
     private bool m_isSwappingWeapons;
     private bool m_isUnderWater;
     private bool m_isDiving;
-    private bool m_isFalling;
+    private float m_waterLevel;
     private float m_fallStartHeight;
     private string m_syncedAttackClipID;
     private PlatformMountAnchor m_mountAnchor;
@@ -74,7 +80,8 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// True from a dive jump until the player is in the water or back on the ground.
+    /// True from entering deep water out of a jump or fall until the dive is acknowledged (or the
+    /// player touches ground).
     /// </summary>
     public bool IsDiving
     {
@@ -175,6 +182,11 @@ public abstract class PlayerMotionController : MonoBehaviour
             m_isDiving = false;
         }
 
+        if (m_state == PlayerState.Swimming)
+        {
+            SetUnderWater(PlayerController.transform.position.y < m_waterLevel - m_underWaterDepth);
+        }
+
         switch (m_state)
         {
             case PlayerState.Exploration:
@@ -186,15 +198,25 @@ public abstract class PlayerMotionController : MonoBehaviour
             case PlayerState.Swimming:
                 UpdateAnimatorSwimming();
                 break;
+            case PlayerState.HorseRiding:
+                UpdateRiding();
+                break;
         }
     }
 
     /// <summary>
-    /// Root motion: the animator's movement goes through the current motor.
+    /// Root motion: the animator's movement goes through the current motor. A rider instead stays
+    /// seated on the horse, which has moved in this frame's Update.
     /// </summary>
     private void OnAnimatorMove()
     {
-        if (m_state == PlayerState.HorseRiding || CurrentMotor == null || Animator == null)
+        if (m_state == PlayerState.HorseRiding)
+        {
+            SitOnHorse();
+            return;
+        }
+
+        if (CurrentMotor == null || Animator == null)
         {
             return;
         }
@@ -229,7 +251,8 @@ public abstract class PlayerMotionController : MonoBehaviour
             OnResetCombatState();
         }
 
-        m_isDiving = false;
+        m_isDiving = !IsGrounded;
+        m_waterLevel = volume.WaterLevel;
         if (m_swimmingMotor != null)
         {
             m_swimmingMotor.DesiredDepth = volume.WaterLevel - m_startSwimDepth;
@@ -263,11 +286,15 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Animation event of a jump that dives into water.
+    /// Animation event of the dive into water: a diving swimmer is pushed down.
     /// </summary>
     public void OnAcknowledgeJumpDive()
     {
-        m_isDiving = true;
+        if (m_isDiving && m_state == PlayerState.Swimming && m_swimmingMotor != null)
+        {
+            m_swimmingMotor.PushDown();
+        }
+        m_isDiving = false;
     }
 
     /// <summary>
@@ -283,6 +310,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         var saveData = new PlayerSwimmingSaveData();
         saveData.isUnderWater = m_isUnderWater;
         saveData.desiredDepth = m_swimmingMotor != null ? m_swimmingMotor.DesiredDepth : 0f;
+        saveData.waterLevel = m_waterLevel;
         return saveData;
     }
 
@@ -306,6 +334,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         {
             m_swimmingMotor.DesiredDepth = saveData.desiredDepth;
         }
+        m_waterLevel = saveData.waterLevel;
         SetUnderWater(saveData.isUnderWater);
     }
 
@@ -348,6 +377,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         if (m_state == PlayerState.Exploration && PlayerController.CanRideHorse)
         {
             Mount(horseController);
+            AnimSetTrigger("MountHorse");
         }
     }
 
@@ -368,7 +398,45 @@ public abstract class PlayerMotionController : MonoBehaviour
         m_horse = horseController;
         SwitchMotor(null);
         m_state = PlayerState.HorseRiding;
+        SitOnHorse();
         Animator.SetBool("IsRiding", true);
+    }
+
+    /// <summary>
+    /// Puts the player on the horse: its root takes the horse's position and rotation.
+    /// </summary>
+    private void SitOnHorse()
+    {
+        if (m_horse != null)
+        {
+            PlayerController.transform.position = m_horse.RootTransform.position;
+            PlayerController.transform.rotation = m_horse.RootTransform.rotation;
+        }
+    }
+
+    /// <summary>
+    /// The movement axes drive the horse, relative to the camera's flat forward and right; the
+    /// jump button makes it jump.
+    /// </summary>
+    private void UpdateRiding()
+    {
+        float horizontal = PlayerController.IsControllable ? InputManager.GetAxis("Horizontal") : 0f;
+        float vertical = PlayerController.IsControllable ? InputManager.GetAxis("Vertical") : 0f;
+        Animator.SetFloat("MoveHorizontal", horizontal);
+        Animator.SetFloat("MoveVertical", vertical);
+        if (m_horse != null)
+        {
+            Transform view = PlayerController.Camera != null ? PlayerController.Camera.transform : transform;
+            Vector3 forward = view.forward;
+            Vector3 right = view.right;
+            forward.y = 0f;
+            right.y = 0f;
+            m_horse.Ride(forward.normalized * vertical + right.normalized * horizontal);
+            if (PlayerController.IsControllable && InputManager.GetButtonDown("JumpDodgeKick"))
+            {
+                m_horse.Jump();
+            }
+        }
     }
     #endregion
 
@@ -468,22 +536,13 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Height fallen since the player left the ground; on the landing frame, the whole fall.
+    /// Height fallen from the highest point since the player left the ground; 0 when grounded.
     /// </summary>
     protected float CheckFallDistance()
     {
         float height = PlayerController.transform.position.y;
-        if (IsGrounded && !IsJumping)
+        if ((IsGrounded && !IsJumping) || height > m_fallStartHeight)
         {
-            float distance = m_isFalling ? Mathf.Max(m_fallStartHeight - height, 0f) : 0f;
-            m_isFalling = false;
-            m_fallStartHeight = height;
-            return distance;
-        }
-
-        if (!m_isFalling || height > m_fallStartHeight)
-        {
-            m_isFalling = true;
             m_fallStartHeight = height;
         }
         return m_fallStartHeight - height;
@@ -530,7 +589,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         m_state = PlayerState.Combat;
         PlayerController.IsInCombatStance = true;
         Animator.SetBool("IsInCombatStance", true);
-        PlayerController.OnClassWeaponChanged(PlayerClass);
+        PlayerController.SendMessage("OnClassWeaponChanged", PlayerClass, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -544,7 +603,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         }
 
         OnResetCombatState();
-        PlayerController.OnClassWeaponChanged(PlayerClass);
+        PlayerController.SendMessage("OnClassWeaponChanged", PlayerClass, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -586,7 +645,7 @@ public abstract class PlayerMotionController : MonoBehaviour
             playerClass.quickSwapWeaponModels = models;
 
             playerClass.CalculateStats(PlayerCharacter);
-            PlayerController.OnClassWeaponChanged(playerClass);
+            PlayerController.SendMessage("OnClassWeaponChanged", playerClass, SendMessageOptions.DontRequireReceiver);
         }
 
         m_isSwappingWeapons = false;
