@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,10 +27,29 @@ public class SimpleRpgCamera : MonoBehaviour
     [SerializeField]
     private int m_currentPreset;
 
-    [SerializeField]
-    private float m_shakeDuration = 0.5f;
+    /// <summary>
+    /// A named camera shake: how long it lasts and how far the camera moves from its place.
+    /// </summary>
+    [Serializable]
+    public class ShakePreset
+    {
+        public string name;
+        public float duration;
+        public float amplitude;
+    }
 
+    [SerializeField]
+    private List<ShakePreset> m_shakePresets = new List<ShakePreset>
+    {
+        new ShakePreset { name = "GroundShake", duration = 1.0f, amplitude = 0.3f },
+        new ShakePreset { name = "SwordShake", duration = 0.4f, amplitude = 0.15f },
+    };
+
+    private ShakePreset m_shake;
     private float m_shakeEndTime;
+    private Vector3 m_shakeOrigin;
+    private Vector3 m_shakenPosition;
+    private bool m_shaking;
 
     public int CurrentPreset
     {
@@ -47,11 +67,54 @@ public class SimpleRpgCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts the named shake.
+    /// Starts the named shake preset (a running shake takes the new one's strength and end).
     /// </summary>
     private void OnCameraShake(string shake)
     {
+        ShakePreset preset = m_shakePresets.Find(p => p.name == shake);
+        if (preset == null)
+        {
+            Debug.LogWarning("SimpleRpgCamera: no shake preset named " + shake);
+            return;
+        }
+
         CurrentShake = shake;
-        m_shakeEndTime = TimeManager.time + m_shakeDuration;
+        m_shake = preset;
+        m_shakeEndTime = TimeManager.time + preset.duration;
+        if (!m_shaking)
+        {
+            StartCoroutine(Shake());
+        }
+    }
+
+    /// <summary>
+    /// Moves the camera by a random offset each frame until the shake ends, then puts it back.
+    /// </summary>
+    private IEnumerator Shake()
+    {
+        m_shaking = true;
+        while (IsShaking)
+        {
+            SetShakeOffset(UnityEngine.Random.insideUnitSphere * m_shake.amplitude);
+            yield return null;
+        }
+
+        SetShakeOffset(Vector3.zero);
+        m_shaking = false;
+    }
+
+    /// <summary>
+    /// Puts the camera at its place plus the offset; if something else has placed the camera since
+    /// the last shake step, that is its place now.
+    /// </summary>
+    private void SetShakeOffset(Vector3 offset)
+    {
+        if (!transform.position.Equals(m_shakenPosition))
+        {
+            m_shakeOrigin = transform.position;
+        }
+
+        transform.position = m_shakeOrigin + offset;
+        m_shakenPosition = transform.position;
     }
 }
