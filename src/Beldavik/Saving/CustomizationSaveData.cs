@@ -3,7 +3,8 @@ using System;
 namespace Beldavik.Saving
 {
     /// <summary>
-    /// Saved look of one player class: gender and the customizable body values.
+    /// Saved look of one player class: gender, the customizable body values and the Resources
+    /// paths of the chosen hair slots (empty for none).
     /// </summary>
     [Serializable]
     public class CustomizationSaveData
@@ -18,5 +19,7 @@ namespace Beldavik.Saving
         public float jawSize;
         public float mouthSize;
         public float height;
+        public string hairSlotPath;
+        public string hairStubbleSlotPath;
     }
 }
