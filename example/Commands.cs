@@ -272,7 +272,7 @@ public static class Commands
         if (type == typeof(object)) return ParseLoose(text);
         if (IsQuoted(text)) text = text.Substring(1, text.Length - 2);
         if (type == typeof(string)) return text;
-        if (typeof(Object).IsAssignableFrom(type)) return ConvertObject(text, type);
+        if (typeof(Object).IsAssignableFrom(type) || type.IsInterface) return ConvertObject(text, type);
         if (type == typeof(bool)) return bool.Parse(text);
         if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);
         if (type == typeof(float)) return ParseFloat(text);

@@ -63,12 +63,11 @@ public abstract class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// Deals a hit. A blocked attack is cut by MaxDamageReduction percent. Damage with no attacker
-    /// (drowning) can't be blocked.
+    /// Deals a hit. A blocked hit is cut by MaxDamageReduction percent (100 at 80 % leaves 20).
     /// </summary>
     public void TakeDamage(Character attacker, int amount)
     {
-        if (attacker != null && IsBlocking)
+        if (IsBlocking)
         {
             amount -= amount * MaxDamageReduction / 100;
         }

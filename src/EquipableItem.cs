@@ -31,6 +31,11 @@ public class EquipableItem : ScriptableObject
     public WeaponSocketInfo mountSocket;
 
     /// <summary>
+    /// Model shown on the avatar: a copy sits in the mount socket while the item is equipped.
+    /// </summary>
+    public GameObject modelPrefab;
+
+    /// <summary>
     /// Resources paths of the avatar slot the item shows.
     /// </summary>
     public string femaleAvatarSlotPath;

@@ -695,6 +695,7 @@ public class PlayerClass
 			}
 		}
 
+		PlayerItemModels.Refresh( this, equipSlot );
 		return equiped;
 	}
 
@@ -758,6 +759,7 @@ public class PlayerClass
             case PlayerEquipSlotType.Neckless: necklace = null; break;
             case PlayerEquipSlotType.Ring: ring = null; break;
         }
+        PlayerItemModels.Refresh( this, equipSlot );
     }
 
 	/// <summary>

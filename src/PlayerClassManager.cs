@@ -53,6 +53,7 @@ public class PlayerClassManager : MonoBehaviour
             playerClass.skills = new Skill[SkillManager.EquipSlotCount];
             playerClass.Initialize(m_character);
             PlayerAvatarUtils.GenerateAvatar(playerClass);
+            PlayerItemModels.CreateAll(playerClass);
 
             Transform avatar = playerClass.umaDynamicAvatar.transform;
             avatar.SetParent(transform, false);
@@ -63,6 +64,14 @@ public class PlayerClassManager : MonoBehaviour
 
         m_currentClass = GetPlayerClass(m_startClass);
         Activate(m_currentClass);
+    }
+
+    /// <summary>
+    /// Counts down every class's buffs; expired ones are removed.
+    /// </summary>
+    private void Update()
+    {
+        ForEachClass((PlayerClass playerClass) => playerClass.UpdateBuffs());
     }
 
     public PlayerClass GetPlayerClass(PlayerClassType type)

@@ -115,9 +115,9 @@ public class PlayerHumanoidController : PlayerController
                 ClassManager.CycleClass();
 
                 PlayerClassManager classManager = GetComponent<PlayerClassManager>();
-                if (classManager.GetPlayerClass(PlayerClassType.Warrior).castingSkillInstance != null)
+                if (classManager.CurrentClass.castingSkillInstance != null)
                 {
-                    classManager.GetPlayerClass(PlayerClassType.Warrior).castingSkillInstance.IsActive = false;
+                    classManager.CurrentClass.castingSkillInstance.IsActive = false;
                 }
             }
 

@@ -69,6 +69,12 @@ namespace UMA
         {
             return m_overlays;
         }
+
+        /// <summary>The slot asset's name.</summary>
+        public override string ToString()
+        {
+            return asset != null ? asset.name : "null";
+        }
     }
 
     /// <summary>A texture layer drawn on a slot, with its colour.</summary>
@@ -82,6 +88,12 @@ namespace UMA
 
         public OverlayDataAsset asset;
         public OverlayColorData colorData = new OverlayColorData();
+
+        /// <summary>The overlay asset's name.</summary>
+        public override string ToString()
+        {
+            return asset != null ? asset.name : "null";
+        }
     }
 
     /// <summary>An overlay's colour.</summary>

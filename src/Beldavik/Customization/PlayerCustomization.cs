@@ -1,5 +1,6 @@
 using System;
 using Beldavik.Saving;
+using UnityEngine;
 
 namespace Beldavik.Customization
 {
@@ -38,7 +39,7 @@ namespace Beldavik.Customization
         }
 
         /// <summary>
-        /// Takes the body values of a saved customization.
+        /// Takes the body values and hair slots of a saved customization.
         /// </summary>
         public PlayerCustomization(CustomizationSaveData saveData)
         {
@@ -51,6 +52,13 @@ namespace Beldavik.Customization
             jawSize = saveData.jawSize;
             mouthSize = saveData.mouthSize;
             height = saveData.height;
+            hairSlot = LoadSlot(saveData.hairSlotPath);
+            hairStubbleSlot = LoadSlot(saveData.hairStubbleSlotPath);
+        }
+
+        private static AvatarSlot LoadSlot(string path)
+        {
+            return string.IsNullOrEmpty(path) ? null : Resources.Load<AvatarSlot>(path);
         }
     }
 }
