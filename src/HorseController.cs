@@ -5,9 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// A summonable horse: spawned and despawned by the HorseManager, it follows the player on land
-/// and swims in deep water, each with its own motor.
+/// and swims in deep water, each with its own motor. Near the player it is the interaction target
+/// whose Interact mounts it; a rider then drives it with Ride and Jump.
 /// </summary>
-public class HorseController : MonoBehaviour
+public class HorseController : MonoBehaviour, IInteractable
 {
     /// <summary>
     /// Root of the horse: moved by the motors, shown on spawn and hidden on despawn.
@@ -60,10 +61,27 @@ public class HorseController : MonoBehaviour
     [SerializeField]
     private float m_followSpeed = 4.0f;
 
+    /// <summary>
+    /// Speed while galloping: when following a player farther than the gallop distance, or ridden.
+    /// </summary>
+    [SerializeField]
+    private float m_gallopSpeed = 8.0f;
+
+    [SerializeField]
+    private float m_gallopDistance = 10.0f;
+
+    /// <summary>
+    /// Distance within which the horse is the player's interaction target (Interact mounts it).
+    /// </summary>
+    [SerializeField]
+    private float m_interactDistance = 2.5f;
+
     private HorseState m_state;
     private bool m_isActive;
     private bool m_followPlayer;
     private bool m_canGallop = true;
+    private Vector3 m_rideDirection;
+    private bool m_isJumpRequested;
 
     public event Action<HorseController> Despawned;
 
@@ -103,18 +121,72 @@ public class HorseController : MonoBehaviour
     {
         CurrentMotor.OnUpdate();
 
-        // Walks towards the player while farther than the follow distance; gravity applies either way.
-        var deltaPosition = Vector3.zero;
-        if (m_followPlayer)
+        // A jump starts between the motor's update and its move, on the ground only.
+        if (m_isJumpRequested && m_state == HorseState.Exploration && m_landMotor.IsGrounded)
         {
-            var offset = PlayerController.GetInstance().transform.position - m_rootTransform.position;
+            m_landMotor.Jump();
+        }
+        m_isJumpRequested = false;
+
+        // A rider's direction moves it; else it walks towards the player while farther than the
+        // follow distance, galloping when allowed and far. Gravity applies either way.
+        var player = PlayerController.GetInstance();
+        var deltaPosition = Vector3.zero;
+        if (m_rideDirection.magnitude > 0.0f)
+        {
+            deltaPosition = m_rideDirection * ((m_canGallop ? m_gallopSpeed : m_followSpeed) * TimeManager.deltaTime);
+            m_rideDirection = Vector3.zero;
+        }
+        else if (m_followPlayer)
+        {
+            var offset = player.transform.position - m_rootTransform.position;
             offset.y = 0.0f;
             if (offset.magnitude > m_followDistance)
             {
-                deltaPosition = offset.normalized * (m_followSpeed * TimeManager.deltaTime);
+                var speed = (m_canGallop && offset.magnitude > m_gallopDistance) ? m_gallopSpeed : m_followSpeed;
+                deltaPosition = offset.normalized * (speed * TimeManager.deltaTime);
             }
         }
+        if (deltaPosition.x != 0.0f || deltaPosition.z != 0.0f)
+        {
+            FaceTowards(deltaPosition);
+        }
         CurrentMotor.Move(deltaPosition);
+
+        // Near the player the horse offers itself as the interaction target, and withdraws when left.
+        var isNear = Vector3.Distance(player.transform.position, m_rootTransform.position) <= m_interactDistance;
+        if (isNear && player.InteractionTarget == null)
+        {
+            player.InteractionTarget = this;
+        }
+        else if (!isNear)
+        {
+            ClearInteractionTarget();
+        }
+    }
+
+    /// <summary>
+    /// Mounts the player on this horse.
+    /// </summary>
+    public void Interact()
+    {
+        PlayerController.GetInstance().MountHorse(this);
+    }
+
+    /// <summary>
+    /// Jumps at the horse's next update, if it is then on land and on the ground.
+    /// </summary>
+    public void Jump()
+    {
+        m_isJumpRequested = true;
+    }
+
+    /// <summary>
+    /// Moves the ridden horse this frame in the direction (world space, length up to 1).
+    /// </summary>
+    public void Ride(Vector3 direction)
+    {
+        m_rideDirection = direction.magnitude > 1.0f ? direction.normalized : direction;
     }
 
     public void OnFollowPlayer()
@@ -137,11 +209,12 @@ public class HorseController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the horse at the position, keeping its rotation.
+    /// Shows the horse at the position, facing the player.
     /// </summary>
     public void OnSpawn(Vector3 position, bool followPlayer)
     {
         OnSpawn(position, m_rootTransform.rotation, followPlayer);
+        FaceTowards(PlayerController.GetInstance().transform.position - position);
     }
 
     /// <summary>
@@ -153,6 +226,7 @@ public class HorseController : MonoBehaviour
         m_isActive = false;
         m_followPlayer = false;
         m_rootTransform.gameObject.SetActive(false);
+        ClearInteractionTarget();
         if (Despawned != null)
         {
             Despawned(this);
@@ -164,6 +238,7 @@ public class HorseController : MonoBehaviour
     /// </summary>
     public void OnDestroySelf()
     {
+        ClearInteractionTarget();
         if (Destroyed != null)
         {
             Destroyed(this);
@@ -208,6 +283,24 @@ public class HorseController : MonoBehaviour
     {
         SetState(HorseState.Swimming);
         m_swimmingMotor.DesiredDepth = saveData.desiredDepth;
+    }
+
+    /// <summary>
+    /// Turns the horse about the vertical axis to look along the direction.
+    /// </summary>
+    private void FaceTowards(Vector3 direction)
+    {
+        var yaw = (float)(Math.Atan2(direction.x, direction.z) * 180.0 / Math.PI);
+        m_rootTransform.rotation = Quaternion.Euler(0.0f, yaw, 0.0f);
+    }
+
+    private void ClearInteractionTarget()
+    {
+        var player = PlayerController.GetInstance();
+        if (player != null && player.InteractionTarget == (IInteractable)this)
+        {
+            player.InteractionTarget = null;
+        }
     }
 
     private void SetState(HorseState state)

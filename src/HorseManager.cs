@@ -190,7 +190,7 @@ public class HorseManager : MonoBehaviour {
         // by the check.
         var staticCollider = (BoxCollider)horse.StaticCollider;
         var halfExtents = staticCollider.bounds.extents;
-        var spawnCenter = staticCollider.transform.TransformPoint(staticCollider.center);
+        var spawnCenter = spawnPosition + staticCollider.transform.TransformPoint(staticCollider.center) - horse.RootTransform.position;
         var rotation = staticCollider.transform.rotation;
         return !Physics.CheckBox(spawnCenter, halfExtents, rotation, horse.SpawnCollisionMask, QueryTriggerInteraction.Ignore);
     }

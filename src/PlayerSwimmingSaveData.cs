@@ -18,6 +18,11 @@ namespace Beldavik.Saving
         /// </summary>
         public float desiredDepth;
 
+        /// <summary>
+        /// Surface height of the water the player swam in.
+        /// </summary>
+        public float waterLevel;
+
         public bool isUnderWater;
     }
 }
