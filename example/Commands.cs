@@ -67,8 +67,8 @@ public static class Commands
                 FindObject(a[1]).SendMessage(a[2], a.Count > 3 ? ParseLoose(a[3]) : null, SendMessageOptions.DontRequireReceiver);
                 return null;
             case "call": return CallCommand(a);
-            case "get": return Format(GetPath(ResolveTarget(a[1]), a[2]));
-            case "set": SetPath(ResolveTarget(a[1]), a[2], a[3]); return null;
+            case "get": return Format(GetPath(TargetWith(a[1], a[2].Split('.', '[')[0]), a[2]));
+            case "set": SetPath(TargetWith(a[1], a[2].Split('.', '[')[0]), a[2], a[3]); return null;
             case "click":
                 Button button = FindObject(a[1]).GetComponent<Button>();
                 if (!button.interactable) return "not interactable";
@@ -83,7 +83,7 @@ public static class Commands
 
     static string CallCommand(List<string> a)
     {
-        object target = ResolveTarget(a[1]);
+        object target = TargetWith(a[1], a[2]);
         Type type = target as Type ?? target.GetType();
         object instance = target is Type ? null : target;
         string[] raw = a.Skip(3).ToArray();
@@ -139,7 +139,7 @@ public static class Commands
 
     static void Watch(string targetText, string eventName)
     {
-        object target = ResolveTarget(targetText);
+        object target = TargetWith(targetText, eventName);
         Type type = target as Type ?? target.GetType();
         EventInfo info = type.GetEvent(eventName, Members) ?? throw new ArgumentException("no event " + eventName + " on " + type.Name);
         MethodInfo invoke = info.EventHandlerType.GetMethod("Invoke");
@@ -174,6 +174,28 @@ public static class Commands
         GameObject found = GameObject.Find(text);
         if (found != null) return found;
         return (object)FindType(text) ?? throw new ArgumentException("no object or type " + text);
+    }
+
+    /// <summary>
+    /// The target that has the member: a scene object found by path, else one of its components,
+    /// else a static type of that name (`HorseManager` is both an object and a type).
+    /// </summary>
+    static object TargetWith(string text, string member)
+    {
+        object target = ResolveTarget(text);
+        GameObject go = target as GameObject;
+        if (go == null || HasMember(typeof(GameObject), member)) return target;
+        Component c = go.GetComponents<Component>().FirstOrDefault(x => HasMember(x.GetType(), member));
+        if (c != null) return c;
+        Type type = FindType(text);
+        return type != null && HasMember(type, member) ? type : target;
+    }
+
+    static bool HasMember(Type type, string member)
+    {
+        for (; type != null; type = type.BaseType)
+            if (type.GetMember(member, Members).Length > 0) return true;
+        return false;
     }
 
     static bool HasBase(Type t, string name)

@@ -41,11 +41,6 @@ public static partial class GameScene
         animator.SetFloat("ShieldWeight", 1f);
         animator.SetFloat("AimIKWeight", 1f);
 
-        // Gravity pulls down: the motor subtracts it from the vertical speed.
-        PlayerLandMotor land = prefab.GetComponent<PlayerLandMotor>();
-        Set(land, "m_gravity", 20f);
-        Set(land, "m_terminalVelocity", 30f);
-
         WarriorMotionController warrior = prefab.GetComponent<WarriorMotionController>();
         if (warrior == null) return;
         AnimationSyncLookup parries = (AnimationSyncLookup)MotionField(warrior, "m_attackToParryLookup") ?? new AnimationSyncLookup();

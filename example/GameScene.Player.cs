@@ -125,7 +125,7 @@ public static partial class GameScene
         CharacterAttributes attributes = new CharacterAttributes();
         attributes.Vitality = vitality;
         attributes.Recovery = 2;
-        attributes.Strength = 5;
+        attributes.Strength = 10;
         attributes.Dexterity = 5;
 
         PlayerClass playerClass = new PlayerClass();
@@ -156,8 +156,9 @@ public static partial class GameScene
         Set(model.GetComponent<PlayerLandMotor>(), "m_colliderRadius", 0.3f);
         Set(model.GetComponent<PlayerLandMotor>(), "m_colliderHeight", 1.8f);
         Set(model.GetComponent<PlayerLandMotor>(), "m_jumpHeight", 1f);
-        Set(model.GetComponent<PlayerLandMotor>(), "m_gravity", -20f);
-        Set(model.GetComponent<PlayerLandMotor>(), "m_terminalVelocity", -30f);
+        // Gravity pulls down: the motor subtracts it from the vertical speed.
+        Set(model.GetComponent<PlayerLandMotor>(), "m_gravity", 20f);
+        Set(model.GetComponent<PlayerLandMotor>(), "m_terminalVelocity", 30f);
         Set(model.GetComponent<PlayerSwimmingMotor>(), "m_colliderRadius", 0.3f);
         Set(model.GetComponent<PlayerSwimmingMotor>(), "m_colliderHeight", 1.2f);
         Set(model.GetComponent<PlayerSwimmingMotor>(), "m_buoyancyForce", 2f);
