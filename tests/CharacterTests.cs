@@ -15,17 +15,6 @@ public class CharacterTests : SceneTest
 
     static PlayerClassManager Classes { get { return Find<PlayerClassManager>("Player"); } }
 
-    static string Capture(Action action)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        Assert.DoesNotContain("[exception]", log.ToString());
-        return log.ToString();
-    }
-
     /// <summary>Counts the OnDead messages its object gets.</summary>
     class DeathProbe : MonoBehaviour
     {

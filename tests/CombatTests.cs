@@ -20,16 +20,6 @@ public class CombatTests : SceneTest
         GameObject.Find(path).SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
     }
 
-    static string Output(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     /// <summary>Becomes the class (its model started) and draws its weapon.</summary>
     static void Draw(string classButton)
     {
@@ -197,7 +187,7 @@ public class CombatTests : SceneTest
         Collider sword = warrior.weaponModels[0].GetComponent<Collider>();
         Collider shield = warrior.shieldModel.GetComponent<Collider>();
         CharacterHitbox hitbox = warrior.model.GetComponentInChildren<CharacterHitbox>();
-        string log = Output(() =>
+        string log = Capture(() =>
         {
             Send("Player/Warrior", "OnEnableSwordCollision", 0);
             Send("Player/Warrior", "OnEnableShieldCollision");
@@ -205,7 +195,7 @@ public class CombatTests : SceneTest
         });
         Assert.True(sword.enabled && shield.enabled);
         Assert.Same(warrior.shieldModel.GetComponent<BlockStatus>(), hitbox.BlockStatus);
-        log += Output(() =>
+        log += Capture(() =>
         {
             Send("Player/Warrior", "OnDisableSwordCollision", 0);
             Send("Player/Warrior", "OnDisableShieldCollision");
@@ -220,7 +210,7 @@ public class CombatTests : SceneTest
 
         GameObject loose = new GameObject("Loose", typeof(MecanimEventHandler));
         Frames(1);
-        Assert.Equal("", Output(() => loose.SendMessage("OnAttackStart", "Slash")));
+        Assert.Equal("", Capture(() => loose.SendMessage("OnAttackStart", "Slash")));
     }
 
     [Fact]
@@ -284,7 +274,7 @@ public class CombatTests : SceneTest
         Send("Player/Ranger", "OnPlayLandingSound");
         Assert.Equal("Landing", MasterAudio.PlayingSoundGroups.Last());
         Send("Player", "OnCharacterEnterWater");
-        Assert.Equal("", Output(() => Send("Player", "OnPlayLandingSound")));
+        Assert.Equal("", Capture(() => Send("Player", "OnPlayLandingSound")));
         Player.ClassManager.ChangeClass(PlayerClassType.Warrior);
         Send("Player", "OnHorseSummoned");
         Assert.Equal("HorseWhistle", MasterAudio.PlayingSoundGroups.Last());

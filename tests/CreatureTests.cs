@@ -8,6 +8,13 @@ using Xunit;
 /// <summary>The creatures (Wolf, Deer, Dragon): AI modules, hits, status effects and sounds.</summary>
 public class CreatureTests : SceneTest
 {
+    static new string Capture(Action action)
+    {
+        string log = SceneTest.Capture(action);
+        Assert.DoesNotContain("[error]", log);
+        return log;
+    }
+
     public CreatureTests() { Frames(1); } // the rigs' AIInit
 
     static T Memory<T>(string creature, string item) { return Find<AIRig>(creature + "/AI").AI.WorkingMemory.GetItem<T>(item); }
@@ -17,18 +24,6 @@ public class CreatureTests : SceneTest
     static void Send(string path, string message, object value = null)
     {
         GameObject.Find(path).SendMessage(message, value, SendMessageOptions.RequireReceiver);
-    }
-
-    static string Capture(Action action)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        Assert.DoesNotContain("[exception]", log.ToString());
-        Assert.DoesNotContain("[error]", log.ToString());
-        return log.ToString();
     }
 
     static Character PlayerCharacter { get { return GameScene.Player.GetComponent<Character>(); } }

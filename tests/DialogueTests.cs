@@ -23,17 +23,6 @@ public class DialogueTests : SceneTest
         });
     }
 
-    static string Capture(Action action)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        Assert.DoesNotContain("[exception]", log.ToString());
-        return log.ToString();
-    }
-
     static bool Talking(string npc) { return Find<Animator>(npc).GetBool("IsTalking"); }
 
     [Fact]

@@ -20,16 +20,6 @@ public class HorseTests : SceneTest
         return Vector3.Distance(a, b);
     }
 
-    static string Output(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     /// <summary>Summons the Warrior's horse and lets it come to the player.</summary>
     static HorseController Summon()
     {
@@ -52,7 +42,7 @@ public class HorseTests : SceneTest
     public void SummonSpawnsBehindTheCameraAndFollows()
     {
         Frames(1);
-        string output = Output(() => Press("SummonHorse"));
+        string output = Capture(() => Press("SummonHorse"));
         Assert.Contains("[audio] play HorseWhistle", output);
         Assert.Equal("Horses/Brown", HorseManager.LoadedHorseResourcePath);
         Assert.True(Horse.IsActive);
@@ -78,7 +68,7 @@ public class HorseTests : SceneTest
 
         // Nothing while riding.
         Player.OnForceMountHorse(horse);
-        Assert.DoesNotContain("HorseWhistle", Output(() => Press("SummonHorse")));
+        Assert.DoesNotContain("HorseWhistle", Capture(() => Press("SummonHorse")));
     }
 
     [Fact]
@@ -111,7 +101,7 @@ public class HorseTests : SceneTest
         // Without graphs, the empty-box pass (two frames later) refuses the rock's points.
         NavigationManager.Instance.NavigationGraphs.Clear();
         HorseManager.SummonHorse("Horses/Brown");
-        string output = Output(() => Frames(2));
+        string output = Capture(() => Frames(2));
         Assert.Contains("[warning] Failed to find a valid spawn location for the horse", output);
         Assert.False(Horse.IsActive);
 
@@ -125,7 +115,7 @@ public class HorseTests : SceneTest
         // No ground under the samples.
         GameScene.Ground.SetActive(false);
         HorseManager.SummonHorse("Horses/Brown");
-        output = Output(() => Frames(2));
+        output = Capture(() => Frames(2));
         Assert.Contains("Failed to find a valid spawn location for the horse", output);
         Assert.False(Horse.IsActive);
     }

@@ -23,17 +23,6 @@ public class PlayerClassTests : SceneTest
         return string.Join(",", playerClass.umaDynamicAvatar.umaData.umaRecipe.slotDataList.Select(s => s.asset.name));
     }
 
-    static string Capture(Action action)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        Assert.DoesNotContain("[exception]", log.ToString());
-        return log.ToString();
-    }
-
     /// <summary>An item whose male avatar slot (Resources Test/&lt;slot&gt;) inherits overlays from the given slot.</summary>
     static EquipableItem Wearable(EquipableType type, string slot, AvatarSlot inheritFrom)
     {

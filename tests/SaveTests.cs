@@ -37,16 +37,6 @@ public class SaveTests : SceneTest, IDisposable
         }
     }
 
-    static string Output(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
-    }
-
     static HorseController SummonHorse()
     {
         Press("SummonHorse");
@@ -60,7 +50,7 @@ public class SaveTests : SceneTest, IDisposable
     {
         Frames(2);
         HorseController horse = SummonHorse();
-        string log = Output(() => Press("Quicksave"));
+        string log = Capture(() => Press("Quicksave"));
         Assert.Contains(SavePath, log);
         Assert.Equal("Game saved.", GameObject.Find("UI/Interface/Notification").GetComponent<UnityEngine.UI.Text>().text);
 
@@ -77,7 +67,7 @@ public class SaveTests : SceneTest, IDisposable
 
         File.Delete(SavePath);
         Player.CurrentClass.controller.GetComponent<Animator>().SetBool("Saving_Allowed", false);
-        log = Output(() => Press("Quicksave"));
+        log = Capture(() => Press("Quicksave"));
         Assert.Contains("[error] Can't save the game right now!", log);
         Assert.False(File.Exists(SavePath));
     }
@@ -101,7 +91,7 @@ public class SaveTests : SceneTest, IDisposable
         Press("Class_Ranger");
         horse.OnDespawn(false);
         UnitySceneManager.LoadScene("Forest");
-        string log = Output(() => Press("Quickload"));
+        string log = Capture(() => Press("Quickload"));
 
         Assert.DoesNotContain("[exception]", log);
         Assert.Equal("Main", UnitySceneManager.GetActiveScene().name);
@@ -156,7 +146,7 @@ public class SaveTests : SceneTest, IDisposable
         Frames(2);
         Press("Class_Ranger");
         Player.transform.position = new Vector3(3f, 0f, 3f);
-        string log = Output(() => Press("Quickload"));
+        string log = Capture(() => Press("Quickload"));
         Assert.Contains("No quick save to load.", log);
         Assert.Equal(PlayerClassType.Ranger, Player.CurrentClass.Type);
         Assert.Equal(3f, Player.transform.position.x, 2);

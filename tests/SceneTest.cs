@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,18 @@ public abstract class SceneTest : IDisposable
     protected static void Frames(int count) { Commands.Frames(count); }
 
     protected static void Press(string button) { Commands.Press(button); }
+
+    /// <summary>What the action prints; fails if the engine caught an exception in game code.</summary>
+    protected static string Capture(Action action)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter old = Console.Out;
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        Assert.DoesNotContain("[exception]", log.ToString());
+        return log.ToString();
+    }
 
     protected static T Find<T>(string path) where T : Component
     {
