@@ -71,7 +71,7 @@ public static class Commands
             case "set": SetPath(TargetWith(a[1], a[2].Split('.', '[')[0]), a[2], a[3]); return null;
             case "click":
                 Button button = FindObject(a[1]).GetComponent<Button>();
-                if (!button.interactable) return "not interactable";
+                if (!button.interactable || !button.gameObject.activeInHierarchy) return "not clickable (hidden or not interactable)";
                 button.onClick.Invoke();
                 return null;
             case "pointer": Pointer(a[1], a[2], a.Count > 3 ? a[3] : null); return null;
