@@ -123,7 +123,8 @@ public static class Commands
         PointerEventData data = new PointerEventData();
         data.position = new Vector2(target.transform.position.x, target.transform.position.y);
         data.pointerDrag = from;
-        foreach (Component c in target.GetComponents<Component>())
+        // Drag and end go to the dragged object (FROM_PATH), the pointer being over PATH.
+        foreach (Component c in (kind == "drag" || kind == "end" ? from : target).GetComponents<Component>())
         {
             switch (kind)
             {
@@ -294,6 +295,7 @@ public static class Commands
         if (type == typeof(object)) return ParseLoose(text);
         if (IsQuoted(text)) text = text.Substring(1, text.Length - 2);
         if (type == typeof(string)) return text;
+        if (type == typeof(Type)) return FindType(text) ?? throw new ArgumentException("unknown type " + text);
         if (typeof(Object).IsAssignableFrom(type) || type.IsInterface) return ConvertObject(text, type);
         if (type == typeof(bool)) return bool.Parse(text);
         if (type == typeof(int)) return int.Parse(text, CultureInfo.InvariantCulture);

@@ -92,6 +92,11 @@ public class DialogueTests : SceneTest
         Assert.Contains("LoadLevel() level name is an empty string", Play("LoadLevel(Town); LoadLevel()"));
         Assert.Equal("Town", Beldavik.SceneManagement.SceneManager.ActiveSceneName);
         Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("Wolves", 2));
+
+        new GameObject("Levels").AddComponent<LevelManager>(); // the scene's LevelManager does it
+        Play("LoadLevel(Dungeon)");
+        Assert.Equal("Dungeon", Beldavik.SceneManagement.SceneManager.ActiveSceneName);
+        Assert.Equal(QuestState.Success, QuestLog.GetQuestEntryState("Wolves", 2));
     }
 
     [Fact]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Beldavik.UI;
 using Symbiosis;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -101,10 +100,8 @@ public class InventoryUITests : SceneTest
         Assert.True(icon.activeSelf);
         Assert.Same(Item<Sprite>("Icons/Armour"), icon.GetComponent<Image>().overrideSprite);
         Assert.Equal(armour.transform.position, icon.transform.position);
-        PointerEventData data = new PointerEventData();
-        data.position = new Vector2(5f, 6f);
-        armour.OnDrag(data);
-        Assert.Equal(new Vector3(5f, 6f, 0f), icon.transform.position);
+        Run("pointer drag " + Inv + "Slot3 " + Inv + "Slot1"); // the pointer over Slot3
+        Assert.Equal(GameObject.Find(Inv + "Slot3").transform.position, icon.transform.position);
         Run("pointer end " + Inv + "Slot1");
         Assert.False(icon.activeSelf);
 
