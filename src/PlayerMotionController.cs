@@ -558,21 +558,19 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Casts the skill in the class's skill slot: it must be unlocked and its energy cost paid.
+    /// Casts the skill in the class's skill slot, if one with an unlocked rank is equipped there.
     /// </summary>
     protected void CastSkill(int index)
     {
         Skill[] skills = PlayerClass.skills;
         Skill skill = (skills != null && index >= 0 && index < skills.Length) ? skills[index] : null;
-        if (skill == null || skill.CurrentRank == null || PlayerCharacter.Energy < skill.CurrentRank.EnergyCost)
+        if (skill == null || skill.CurrentRank == null)
         {
             return;
         }
 
-        PlayerCharacter.ConsumeEnergy(skill.CurrentRank.EnergyCost);
         PlayerClass.castingSkill = skill;
         PlayerClass.castingSkillInstance = new SkillInstance(skill);
-        Animator.SetInteger("SkillID", skill.ID);
         AnimSetTrigger("CastSkill");
     }
 

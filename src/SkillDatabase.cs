@@ -62,9 +62,9 @@ public static class SkillDatabase
         {
             var ranks = new List<SkillRank>
             {
-                new SkillRank(string.Format("{0} 120%, energy 10", effect), 1, 100, 10),
-                new SkillRank(string.Format("{0} 150%, energy 15", effect), 5, 300, 15),
-                new SkillRank(string.Format("{0} 200%, energy 20", effect), 10, 600, 20)
+                new SkillRank(string.Format("{0} 120%", effect), 1, 100),
+                new SkillRank(string.Format("{0} 150%", effect), 5, 300),
+                new SkillRank(string.Format("{0} 200%", effect), 10, 600)
             };
             skills.Add(new Skill(i, names[i], new Sprite { name = names[i] }, ranks));
         }

@@ -1,14 +1,13 @@
 /// <summary>
-/// One rank of a skill: what it does, what it costs to unlock and to cast.
+/// One rank of a skill: what it does, what it costs to unlock.
 /// </summary>
 public class SkillRank
 {
-    public SkillRank(string stats, int requiredLevel, int price, int energyCost)
+    public SkillRank(string stats, int requiredLevel, int price)
     {
         Stats = stats;
         RequiredLevel = requiredLevel;
         Price = price;
-        EnergyCost = energyCost;
     }
 
     /// <summary>
@@ -25,9 +24,4 @@ public class SkillRank
     /// Gold spent to unlock the rank.
     /// </summary>
     public int Price { get; private set; }
-
-    /// <summary>
-    /// Energy spent to cast the skill at this rank.
-    /// </summary>
-    public int EnergyCost { get; private set; }
 }
