@@ -4,8 +4,9 @@ using UnityEngine;
 public static partial class GameScene
 {
     /// <summary>
-    /// The class prefabs' animators start with Saving_Allowed on, as their controllers' idle
-    /// states allow saving; quick saves go to Application.persistentDataPath/quicksave.xml.
+    /// The class prefabs' animators start with Saving_Allowed on (the Ranger's controller: its
+    /// Saving_AllowedBase and Saving_AllowedAttack), as their controllers' idle states allow
+    /// saving; quick saves go to Application.persistentDataPath/quicksave.xml.
     /// </summary>
     static partial void BuildSaving()
     {
@@ -13,5 +14,7 @@ public static partial class GameScene
         {
             ClassPrefab(type).GetComponent<Animator>().SetBool("Saving_Allowed", true);
         }
+        ClassPrefab(PlayerClassType.Ranger).GetComponent<Animator>().SetBool("Saving_AllowedBase", true);
+        ClassPrefab(PlayerClassType.Ranger).GetComponent<Animator>().SetBool("Saving_AllowedAttack", true);
     }
 }

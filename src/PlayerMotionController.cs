@@ -246,10 +246,8 @@ public abstract class PlayerMotionController : MonoBehaviour
             return;
         }
 
-        if (m_state == PlayerState.Combat)
-        {
-            OnResetCombatState();
-        }
+        // From combat the weapon is put away first (the shield back on its mount).
+        SheatheWeapon();
 
         m_isDiving = !IsGrounded;
         m_waterLevel = volume.WaterLevel;

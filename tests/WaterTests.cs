@@ -98,6 +98,18 @@ public class WaterTests : SceneTest
     }
 
     [Fact]
+    public void WarriorInCombatPutsItsShieldAwayWhenSwimming()
+    {
+        Frames(1);
+        Press("Attack");
+        Transform shield = Player.CurrentClass.shieldModel;
+        Assert.Equal("LeftHandSocket", shield.parent.name);
+        Swim();
+        Assert.Equal("BackSocket", shield.parent.name);
+        Assert.False(Player.IsInCombatStance);
+    }
+
+    [Fact]
     public void UnderWaterTheBreathRunsOutAndDrowns()
     {
         Swim();
