@@ -53,12 +53,7 @@ public class Buff
     /// </summary>
     public void Apply(CharacterStats stats)
     {
-        stats.MaxHealth += m_maxHealth;
-        stats.MaxEnergy += m_maxEnergy;
-        stats.HealthRegenRate += m_healthRegenRate;
-        stats.EnergyRegenRate += m_energyRegenRate;
-        stats.CriticalChance += m_criticalChance;
-        stats.CriticalDamage += m_criticalDamage;
+        AddBonuses(stats, 1);
     }
 
     /// <summary>
@@ -66,12 +61,17 @@ public class Buff
     /// </summary>
     public void Remove(CharacterStats stats)
     {
-        stats.MaxHealth -= m_maxHealth;
-        stats.MaxEnergy -= m_maxEnergy;
-        stats.HealthRegenRate -= m_healthRegenRate;
-        stats.EnergyRegenRate -= m_energyRegenRate;
-        stats.CriticalChance -= m_criticalChance;
-        stats.CriticalDamage -= m_criticalDamage;
+        AddBonuses(stats, -1);
+    }
+
+    private void AddBonuses(CharacterStats stats, int sign)
+    {
+        stats.MaxHealth += sign * m_maxHealth;
+        stats.MaxEnergy += sign * m_maxEnergy;
+        stats.HealthRegenRate += sign * m_healthRegenRate;
+        stats.EnergyRegenRate += sign * m_energyRegenRate;
+        stats.CriticalChance += sign * m_criticalChance;
+        stats.CriticalDamage += sign * m_criticalDamage;
     }
 
     /// <summary>

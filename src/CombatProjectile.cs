@@ -39,11 +39,12 @@ public class CombatProjectile : MonoBehaviour
 
     /// <summary>
     /// Launches a spawned copy toward the homing target if one is given, else toward the position.
+    /// The copy only flies; what it hits is not worked out here, so owner and target go unused.
     /// </summary>
     public void Fire(PooledProjectile projectile, Character owner, Character target, Transform homingTarget, Vector3 targetPosition)
     {
         projectile.transform.SetParent(null, true);
-        projectile.Launch(owner, target, homingTarget, targetPosition, m_speed, m_lifetime);
+        projectile.Launch(homingTarget, targetPosition, m_speed, m_lifetime);
     }
 
     /// <summary>

@@ -6,16 +6,10 @@ using TeamUtility.IO;
 /// </summary>
 public static class MobileInputAdapter
 {
-    private static bool s_isKeyboardConfigurationActive = true;
-
     /// <summary>
     /// True while the keyboard configuration is the active one (the default); false for touch.
     /// </summary>
-    public static bool IsKeyboardConfigurationActive
-    {
-        get { return s_isKeyboardConfigurationActive; }
-        set { s_isKeyboardConfigurationActive = value; }
-    }
+    public static bool IsKeyboardConfigurationActive { get; set; } = true;
 
     /// <summary>
     /// Zeroes the movement axes.

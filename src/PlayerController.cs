@@ -22,7 +22,7 @@ public abstract class PlayerController : MonoBehaviour
     [SerializeField]
     private float m_sheatheWeaponDelay = 5f;
 
-    private static PlayerController s_instance;
+    private static PlayerController m_instance;
 
     private PlayerClassManager m_classManager;
     private PlayerCombatController m_combatController;
@@ -143,16 +143,16 @@ public abstract class PlayerController : MonoBehaviour
     /// </summary>
     public static PlayerController GetInstance()
     {
-        if (s_instance == null)
+        if (m_instance == null)
         {
-            s_instance = FindObjectOfType<PlayerController>();
+            m_instance = FindObjectOfType<PlayerController>();
         }
-        return s_instance;
+        return m_instance;
     }
 
     protected virtual void Awake()
     {
-        s_instance = this;
+        m_instance = this;
         IsControllable = true;
         Character.HealthDepleted += HandleHealthDepleted;
     }
@@ -253,17 +253,9 @@ public abstract class PlayerController : MonoBehaviour
 
     private static void AttachToSocket(PlayerClass playerClass, Transform model, WeaponSocketInfo socketInfo)
     {
-        if (model == null || socketInfo == null)
+        if (model != null && socketInfo != null)
         {
-            return;
-        }
-
-        Transform socket = playerClass.FindWeaponSocket(socketInfo.name);
-        if (socket != null)
-        {
-            model.SetParent(socket, false);
-            model.localPosition = socketInfo.positionOffset;
-            model.localRotation = Quaternion.Euler(socketInfo.rotationOffset);
+            PlayerItemModels.Attach(playerClass, model, socketInfo);
         }
     }
 

@@ -63,6 +63,24 @@ public static class PlayerItemModels
         }
     }
 
+    /// <summary>
+    /// Puts the model in the class's socket that the socket info names, at its offsets. Returns
+    /// false, leaving the model where it is, when the avatar has no such socket.
+    /// </summary>
+    public static bool Attach(PlayerClass playerClass, Transform model, WeaponSocketInfo socketInfo)
+    {
+        Transform socket = playerClass.FindWeaponSocket(socketInfo.name);
+        if (socket == null)
+        {
+            return false;
+        }
+
+        model.SetParent(socket, false);
+        model.localPosition = socketInfo.positionOffset;
+        model.localRotation = Quaternion.Euler(socketInfo.rotationOffset);
+        return true;
+    }
+
     private static Transform Create(PlayerClass playerClass, EquipableItem item)
     {
         if (item == null || item.modelPrefab == null || item.mountSocket == null)
@@ -70,17 +88,13 @@ public static class PlayerItemModels
             return null;
         }
 
-        Transform socket = playerClass.FindWeaponSocket(item.mountSocket.name);
-        if (socket == null)
-        {
-            return null;
-        }
-
         Transform model = Object.Instantiate(item.modelPrefab).transform;
         model.name = item.modelPrefab.name;
-        model.SetParent(socket, false);
-        model.localPosition = item.mountSocket.positionOffset;
-        model.localRotation = Quaternion.Euler(item.mountSocket.rotationOffset);
+        if (!Attach(playerClass, model, item.mountSocket))
+        {
+            Destroy(model);
+            return null;
+        }
         return model;
     }
 

@@ -39,8 +39,6 @@ public abstract class PlayerMotionController : MonoBehaviour
     private bool m_isDiving;
     private float m_waterLevel;
     private float m_fallStartHeight;
-    private string m_syncedAttackClipID;
-    private PlatformMountAnchor m_mountAnchor;
     private HorseController m_horse;
 
     #region Properties
@@ -350,24 +348,34 @@ public abstract class PlayerMotionController : MonoBehaviour
 
     private void UpdateAnimatorSwimming()
     {
-        Animator.SetFloat("MoveHorizontal", PlayerController.IsControllable ? InputManager.GetAxis("Horizontal") : 0f);
-        Animator.SetFloat("MoveVertical", PlayerController.IsControllable ? InputManager.GetAxis("Vertical") : 0f);
+        UpdateMoveInput();
         Animator.SetBool("IsUnderWater", m_isUnderWater);
+    }
+
+    /// <summary>
+    /// Feeds the movement axes (zero while the player is not controllable) to the animator and
+    /// returns them: x horizontal, y vertical.
+    /// </summary>
+    private Vector2 UpdateMoveInput()
+    {
+        Vector2 input = PlayerController.IsControllable ? new Vector2(InputManager.GetAxis("Horizontal"), InputManager.GetAxis("Vertical")) : Vector2.zero;
+        Animator.SetFloat("MoveHorizontal", input.x);
+        Animator.SetFloat("MoveVertical", input.y);
+        return input;
     }
     #endregion
 
     #region Mounts
+    /// <summary>
+    /// The player touches, then leaves, a platform's mount anchor. Riding on platforms is not
+    /// part of these classes, so nothing of the anchor is kept.
+    /// </summary>
     public void OnBeginTouchPlatformMountAnchor(PlatformMountAnchor anchor)
     {
-        m_mountAnchor = anchor;
     }
 
     public void OnEndTouchPlatformMountAnchor(PlatformMountAnchor anchor)
     {
-        if (m_mountAnchor == anchor)
-        {
-            m_mountAnchor = null;
-        }
     }
 
     public void OnMountHorse(HorseController horseController)
@@ -418,10 +426,7 @@ public abstract class PlayerMotionController : MonoBehaviour
     /// </summary>
     private void UpdateRiding()
     {
-        float horizontal = PlayerController.IsControllable ? InputManager.GetAxis("Horizontal") : 0f;
-        float vertical = PlayerController.IsControllable ? InputManager.GetAxis("Vertical") : 0f;
-        Animator.SetFloat("MoveHorizontal", horizontal);
-        Animator.SetFloat("MoveVertical", vertical);
+        Vector2 input = UpdateMoveInput();
         if (m_horse != null)
         {
             Transform view = PlayerController.Camera != null ? PlayerController.Camera.transform : transform;
@@ -429,7 +434,7 @@ public abstract class PlayerMotionController : MonoBehaviour
             Vector3 right = view.right;
             forward.y = 0f;
             right.y = 0f;
-            m_horse.Ride(forward.normalized * vertical + right.normalized * horizontal);
+            m_horse.Ride(forward.normalized * input.y + right.normalized * input.x);
             if (PlayerController.IsControllable && InputManager.GetButtonDown("JumpDodgeKick"))
             {
                 m_horse.Jump();
@@ -439,9 +444,12 @@ public abstract class PlayerMotionController : MonoBehaviour
     #endregion
 
     #region Combat
+    /// <summary>
+    /// An opponent's attack with this clip is about to land; the classes react in their overrides
+    /// (the Warrior tries to parry it).
+    /// </summary>
     public virtual void OnSynchroniseWithOpponentAttack(string clipID)
     {
-        m_syncedAttackClipID = clipID;
     }
 
     public void OnDeath()
@@ -451,7 +459,7 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// A staggering hit plays the hit reaction. The synchronised attack, if any, has landed.
+    /// A staggering hit plays the hit reaction.
     /// </summary>
     public virtual void OnHitByAttack(AttackHitInfo hitInfo)
     {
@@ -459,7 +467,6 @@ public abstract class PlayerMotionController : MonoBehaviour
         {
             AnimSetTrigger("Hit");
         }
-        ResetSyncedHit();
     }
 
     /// <summary>
@@ -481,9 +488,11 @@ public abstract class PlayerMotionController : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Ends a synchronised hit (landed or parried). The base keeps no state of it to clear.
+    /// </summary>
     protected void ResetSyncedHit()
     {
-        m_syncedAttackClipID = null;
     }
     #endregion
 

@@ -12,19 +12,11 @@ public class PooledProjectile : MonoBehaviour
     private float m_timeLeft;
 
     /// <summary>
-    /// The character that fired it.
+    /// Flies toward the homing target if one is given, else toward the position, until it arrives
+    /// or its lifetime ends.
     /// </summary>
-    public Character Owner { get; private set; }
-
-    /// <summary>
-    /// The character it was fired at, or null.
-    /// </summary>
-    public Character Target { get; private set; }
-
-    public void Launch(Character owner, Character target, Transform homingTarget, Vector3 targetPosition, float speed, float lifetime)
+    public void Launch(Transform homingTarget, Vector3 targetPosition, float speed, float lifetime)
     {
-        Owner = owner;
-        Target = target;
         m_homingTarget = homingTarget;
         m_targetPosition = targetPosition;
         m_speed = speed;

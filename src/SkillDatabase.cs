@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public static class SkillDatabase
 {
-    private static List<Skill> s_warriorSkills;
-    private static List<Skill> s_rangerSkills;
-    private static List<Skill> s_mageSkills;
+    private static List<Skill> m_warriorSkills;
+    private static List<Skill> m_rangerSkills;
+    private static List<Skill> m_mageSkills;
 
     static SkillDatabase()
     {
@@ -18,17 +18,17 @@ public static class SkillDatabase
 
     public static List<Skill> WarriorSkills
     {
-        get { return s_warriorSkills; }
+        get { return m_warriorSkills; }
     }
 
     public static List<Skill> RangerSkills
     {
-        get { return s_rangerSkills; }
+        get { return m_rangerSkills; }
     }
 
     public static List<Skill> MageSkills
     {
-        get { return s_mageSkills; }
+        get { return m_mageSkills; }
     }
 
     /// <summary>
@@ -38,11 +38,11 @@ public static class SkillDatabase
     {
         switch (playerClass)
         {
-            case PlayerClassType.Warrior: return s_warriorSkills;
-            case PlayerClassType.Ranger: return s_rangerSkills;
+            case PlayerClassType.Warrior: return m_warriorSkills;
+            case PlayerClassType.Ranger: return m_rangerSkills;
         }
 
-        return s_mageSkills;
+        return m_mageSkills;
     }
 
     /// <summary>
@@ -50,9 +50,9 @@ public static class SkillDatabase
     /// </summary>
     public static void Reset()
     {
-        s_warriorSkills = Build("Damage", "Slasher", "Heavy Smash", "Courage", "Life or Death", "Ground Breaker", "Execute", "Defence", "Spinner", "Shield Bash");
-        s_rangerSkills = Build("Damage", "Ice Shot", "Poison Shot", "Brave", "Rain of Arrows", "Deadly Shot", "Shackle", "Fire Shot", "Precision Shot", "Blast", "Incinerate");
-        s_mageSkills = Build("Power", "Protection", "Fire Ball", "Faith", "Sky on Fire", "Life", "Deep Burn", "Storm", "Burn Down", "Shock Wave", "Ice Fissure", "Lightning Strike");
+        m_warriorSkills = Build("Damage", "Slasher", "Heavy Smash", "Courage", "Life or Death", "Ground Breaker", "Execute", "Defence", "Spinner", "Shield Bash");
+        m_rangerSkills = Build("Damage", "Ice Shot", "Poison Shot", "Brave", "Rain of Arrows", "Deadly Shot", "Shackle", "Fire Shot", "Precision Shot", "Blast", "Incinerate");
+        m_mageSkills = Build("Power", "Protection", "Fire Ball", "Faith", "Sky on Fire", "Life", "Deep Burn", "Storm", "Burn Down", "Shock Wave", "Ice Fissure", "Lightning Strike");
     }
 
     private static List<Skill> Build(string effect, params string[] names)

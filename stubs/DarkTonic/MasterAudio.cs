@@ -40,14 +40,14 @@ namespace DarkTonic.MasterAudio
         /// <summary>Plays the group without a position.</summary>
         public static PlaySoundResult PlaySound(string sType)
         {
-            SoundGroupVariation voice = Play(sType, Vector3.zero, null, 1f, 1f, 0f);
+            SoundGroupVariation voice = Play(sType, Vector3.zero, null, 0f);
             return voice == null ? null : new PlaySoundResult(voice);
         }
 
-        /// <summary>Plays the group at a position after delaySoundTime seconds.</summary>
+        /// <summary>Plays the group at a position after delaySoundTime seconds (volume and pitch are the mixer's).</summary>
         public static PlaySoundResult PlaySound3DAtVector3(string sType, Vector3 sourcePosition, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f)
         {
-            SoundGroupVariation voice = Play(sType, sourcePosition, null, volumePercentage, pitch ?? 1f, delaySoundTime);
+            SoundGroupVariation voice = Play(sType, sourcePosition, null, delaySoundTime);
             return voice == null ? null : new PlaySoundResult(voice);
         }
 
@@ -55,7 +55,7 @@ namespace DarkTonic.MasterAudio
         public static bool PlaySound3DAndForget(string sType, Transform sourceTrans, bool attachToSource = false)
         {
             Vector3 position = sourceTrans != null ? sourceTrans.position : Vector3.zero;
-            return Play(sType, position, attachToSource ? sourceTrans : null, 1f, 1f, 0f) != null;
+            return Play(sType, position, attachToSource ? sourceTrans : null, 0f) != null;
         }
 
         /// <summary>Stops every voice of the group.</summary>
@@ -67,7 +67,7 @@ namespace DarkTonic.MasterAudio
             }
         }
 
-        private static SoundGroupVariation Play(string group, Vector3 position, Transform parent, float volume, float pitch, float delay)
+        private static SoundGroupVariation Play(string group, Vector3 position, Transform parent, float delay)
         {
             float length;
             if (group == null || !s_groups.TryGetValue(group, out length))
@@ -80,7 +80,7 @@ namespace DarkTonic.MasterAudio
             voiceObject.transform.position = position;
             if (parent != null) voiceObject.transform.SetParent(parent, true);
             SoundGroupVariation voice = voiceObject.AddComponent<SoundGroupVariation>();
-            voice.Begin(group, length, delay, volume, pitch);
+            voice.Begin(group, length, delay);
             s_voices.Add(voice);
             return voice;
         }
@@ -118,20 +118,12 @@ namespace DarkTonic.MasterAudio
         /// <summary>Name of the group this voice plays.</summary>
         public string SoundGroup { get; private set; }
 
-        /// <summary>Volume the voice was played with.</summary>
-        public float Volume { get; private set; }
-
-        /// <summary>Pitch the voice was played with (1 by default).</summary>
-        public float Pitch { get; private set; }
-
         /// <summary>True until the voice finishes or is stopped.</summary>
         public bool IsPlaying { get { return m_playing; } }
 
-        internal void Begin(string group, float length, float delay, float volume, float pitch)
+        internal void Begin(string group, float length, float delay)
         {
             SoundGroup = group;
-            Volume = volume;
-            Pitch = pitch;
             m_endTime = Time.time + delay + length;
             m_playing = true;
         }

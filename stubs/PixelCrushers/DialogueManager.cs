@@ -47,11 +47,8 @@ namespace PixelCrushers.DialogueSystem
             {
                 string command = part.Trim();
                 if (command.Length == 0) continue;
-                int open = command.IndexOf('(');
-                int close = command.LastIndexOf(')');
-                string name = (open < 0 ? command : command.Substring(0, open)).Trim();
-                string args = open < 0 ? string.Empty : command.Substring(open + 1, (close > open ? close : command.Length) - open - 1);
-                string[] parameters = args.Trim().Length == 0 ? new string[0] : Array.ConvertAll(args.Split(','), a => a.Trim());
+                string name;
+                string[] parameters = Lua.SplitCall(command, out name);
 
                 Type type = FindCommandType(name);
                 if (type == null)

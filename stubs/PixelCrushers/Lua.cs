@@ -40,27 +40,34 @@ namespace PixelCrushers.DialogueSystem
             {
                 string call = part.Trim();
                 if (call.Length == 0) continue;
-                int open = call.IndexOf('(');
-                int close = call.LastIndexOf(')');
-                string name = (open < 0 ? call : call.Substring(0, open)).Trim();
+                string name;
+                string[] texts = SplitCall(call, out name);
                 KeyValuePair<object, MethodInfo> function;
                 if (!s_functions.TryGetValue(name, out function))
                 {
                     Debug.LogWarning("Lua: unknown function '" + name + "'");
                     continue;
                 }
-                string args = open < 0 ? string.Empty : call.Substring(open + 1, (close > open ? close : call.Length) - open - 1).Trim();
-                string[] texts = args.Length == 0 ? new string[0] : args.Split(',');
                 ParameterInfo[] parameterInfos = function.Value.GetParameters();
                 object[] values = new object[parameterInfos.Length];
                 for (int i = 0; i < values.Length; i++)
                 {
-                    string text = i < texts.Length ? texts[i].Trim().Trim('"', '\'') : null;
+                    string text = i < texts.Length ? texts[i].Trim('"', '\'') : null;
                     values[i] = text == null ? null : Convert.ChangeType(text, parameterInfos[i].ParameterType, CultureInfo.InvariantCulture);
                 }
                 result = function.Value.Invoke(function.Key, values);
             }
             return result;
+        }
+
+        /// <summary>Splits "Name(a, b)" (or "Name") into the name and the trimmed arguments.</summary>
+        internal static string[] SplitCall(string call, out string name)
+        {
+            int open = call.IndexOf('(');
+            int close = call.LastIndexOf(')');
+            name = (open < 0 ? call : call.Substring(0, open)).Trim();
+            string args = open < 0 ? string.Empty : call.Substring(open + 1, (close > open ? close : call.Length) - open - 1);
+            return args.Trim().Length == 0 ? new string[0] : Array.ConvertAll(args.Split(','), a => a.Trim());
         }
     }
 }

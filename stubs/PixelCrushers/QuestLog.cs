@@ -9,7 +9,7 @@ namespace PixelCrushers.DialogueSystem
 
     /// <summary>
     /// The quests, in the order added. Entries are numbered from 1. The host adds and changes quests
-    /// with AddQuest, SetQuestState, SetQuestTracking, AddQuestEntry and SetQuestEntryState.
+    /// with AddQuest, SetQuestState, AddQuestEntry and SetQuestEntryState.
     /// </summary>
     public static class QuestLog
     {
@@ -94,13 +94,6 @@ namespace PixelCrushers.DialogueSystem
         {
             Quest quest = Get(questName);
             if (quest != null) quest.state = state;
-        }
-
-        /// <summary>Host: turns tracking of the quest on or off.</summary>
-        public static void SetQuestTracking(string questName, bool tracking)
-        {
-            Quest quest = Get(questName);
-            if (quest != null) quest.tracking = tracking;
         }
 
         /// <summary>Host: adds an entry to the quest; returns its number (from 1), 0 for an unknown quest.</summary>

@@ -10,12 +10,10 @@ namespace PixelCrushers.DialogueSystem
         public CharacterInfo speakerInfo;
         public FormattedText formattedText;
 
-        public Subtitle() { }
-
         /// <summary>Host: a line of text spoken by speaker.</summary>
         public Subtitle(Transform speaker, string text)
         {
-            speakerInfo = new CharacterInfo(speaker != null ? speaker.name : null, speaker);
+            speakerInfo = new CharacterInfo(speaker);
             formattedText = FormattedText.Parse(text, DialogueManager.MasterDatabase.emphasisSettings);
         }
     }
@@ -25,14 +23,10 @@ namespace PixelCrushers.DialogueSystem
     {
         public Transform transform;
 
-        public CharacterInfo(string name, Transform transform)
+        public CharacterInfo(Transform transform)
         {
-            Name = name;
             this.transform = transform;
         }
-
-        /// <summary>The participant's name.</summary>
-        public string Name { get; set; }
     }
 
     /// <summary>Dialogue text with its markup tags removed.</summary>

@@ -62,9 +62,9 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>Subtitle controls: a panel shown or hidden as a whole.</summary>
+    /// <summary>A set of dialogue UI controls: a panel shown or hidden as a whole.</summary>
     [Serializable]
-    public class UnityUISubtitleControls
+    public class UnityUIPanelControls
     {
         public GameObject panel;
 
@@ -75,16 +75,11 @@ namespace PixelCrushers.DialogueSystem
         }
     }
 
-    /// <summary>Response menu controls: a panel shown or hidden as a whole.</summary>
+    /// <summary>Subtitle controls.</summary>
     [Serializable]
-    public class UnityUIResponseMenuControls
-    {
-        public GameObject panel;
+    public class UnityUISubtitleControls : UnityUIPanelControls { }
 
-        /// <summary>Shows or hides the panel.</summary>
-        public void SetActive(bool value)
-        {
-            if (panel != null) panel.SetActive(value);
-        }
-    }
+    /// <summary>Response menu controls.</summary>
+    [Serializable]
+    public class UnityUIResponseMenuControls : UnityUIPanelControls { }
 }

@@ -17,16 +17,10 @@ namespace RAIN.Core
     {
         private AI m_ai;
 
-        /// <summary>The rig's AI.</summary>
+        /// <summary>The rig's AI (Instantiate gives a clone of the rig a copy of it).</summary>
         public AI AI
         {
-            get
-            {
-                // A clone of a rig (Instantiate) gets its own copy of the AI it was cloned from.
-                if (m_ai == null) m_ai = new AI(this);
-                else if (m_ai.Rig != this) m_ai = m_ai.CloneFor(this);
-                return m_ai;
-            }
+            get { return m_ai ?? (m_ai = new AI(this)); }
         }
 
         private void Update()
@@ -40,7 +34,7 @@ namespace RAIN.Core
     /// </summary>
     public class AI
     {
-        private List<CustomAIElement> m_elements = new List<CustomAIElement>();
+        private readonly List<CustomAIElement> m_elements = new List<CustomAIElement>();
 
         internal AI(AIRig rig)
         {
@@ -97,17 +91,6 @@ namespace RAIN.Core
             foreach (CustomAIElement element in elements) element.Pre();
             foreach (CustomAIElement element in elements) element.Post();
         }
-
-        internal AI CloneFor(AIRig rig)
-        {
-            AI clone = (AI)MemberwiseClone();
-            clone.Rig = rig;
-            clone.WorkingMemory = WorkingMemory.Clone();
-            clone.Motor = Motor.Clone();
-            clone.Navigator = Navigator.Clone();
-            clone.m_elements = m_elements.ConvertAll(e => e.CloneFor(clone));
-            return clone;
-        }
     }
 
     /// <summary>
@@ -128,14 +111,6 @@ namespace RAIN.Core
 
         /// <summary>Called each frame after the AI acts.</summary>
         public virtual void Post() { }
-
-        internal CustomAIElement CloneFor(AI ai)
-        {
-            CustomAIElement clone = (CustomAIElement)MemberwiseClone();
-            clone.AI = ai;
-            clone.m_initialized = false;
-            return clone;
-        }
     }
 
     /// <summary>Names a custom element class for the AI editor.</summary>

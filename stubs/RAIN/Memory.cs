@@ -8,7 +8,7 @@ namespace RAIN.Memory
     /// </summary>
     public abstract class RAINMemory
     {
-        private Dictionary<string, object> m_items = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> m_items = new Dictionary<string, object>();
 
         /// <summary>Stores the value under the name.</summary>
         public void SetItem<T>(string aName, T aValue)
@@ -21,13 +21,6 @@ namespace RAIN.Memory
         {
             object value;
             return m_items.TryGetValue(aName, out value) && value is T ? (T)value : default(T);
-        }
-
-        internal RAINMemory Clone()
-        {
-            RAINMemory clone = (RAINMemory)MemberwiseClone();
-            clone.m_items = new Dictionary<string, object>(m_items);
-            return clone;
         }
     }
 

@@ -6,11 +6,6 @@ namespace RAIN.Motion
     {
         /// <summary>How far above or below a navigation graph the body may stand (1 by default).</summary>
         public float MaxHeightOffset { get; set; } = 1f;
-
-        internal RAINMotor Clone()
-        {
-            return (RAINMotor)MemberwiseClone();
-        }
     }
 
     /// <summary>The plain motor an AI starts with.</summary>

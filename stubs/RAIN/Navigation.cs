@@ -5,13 +5,7 @@ using UnityEngine;
 namespace RAIN.Navigation
 {
     /// <summary>Path finding settings of an AI.</summary>
-    public abstract class RAINNavigator
-    {
-        internal RAINNavigator Clone()
-        {
-            return (RAINNavigator)MemberwiseClone();
-        }
-    }
+    public abstract class RAINNavigator { }
 
     /// <summary>Navigator limited to graphs with the given tags (empty: any graph).</summary>
     public class BasicNavigator : RAINNavigator

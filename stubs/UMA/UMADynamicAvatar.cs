@@ -1,11 +1,11 @@
-// Stand-in for the UMA asset's dynamic avatar and generator: holds the recipe and records each build.
+// Stand-in for the UMA asset's dynamic avatar and generator: holds the recipe and records the last build.
 using UnityEngine;
 
 namespace UMA
 {
     /// <summary>
     /// An avatar built from the recipe in its UMAData. Building the mesh is the renderer's; this
-    /// records which update built it and how many builds there were.
+    /// records which update built it last.
     /// </summary>
     public class UMADynamicAvatar : MonoBehaviour
     {
@@ -15,9 +15,6 @@ namespace UMA
 
         /// <summary>"NewRace" or "SameRace" after a build, null before.</summary>
         public string LastUpdate { get; private set; }
-
-        /// <summary>How many times the avatar was built.</summary>
-        public int BuildCount { get; private set; }
 
         /// <summary>Creates the UMAData (on this object) with an empty recipe.</summary>
         public void Initialize()
@@ -47,7 +44,6 @@ namespace UMA
         {
             Initialize();
             LastUpdate = update;
-            BuildCount++;
         }
     }
 

@@ -4,23 +4,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>A snapshot of one layer's state: its name (from Play) and tag (set by the host).</summary>
+    /// <summary>A snapshot of one layer's state: its tag (set by the host).</summary>
     public struct AnimatorStateInfo
     {
-        private readonly string m_name;
         private readonly string m_tag;
 
-        internal AnimatorStateInfo(string name, string tag)
+        internal AnimatorStateInfo(string tag)
         {
-            m_name = name;
             m_tag = tag;
         }
 
         /// <summary>True when the state has this tag (an empty or missing state matches nothing).</summary>
         public bool IsTag(string tag) { return !string.IsNullOrEmpty(m_tag) && m_tag == tag; }
-
-        /// <summary>True when the state is the one last started by Play on this layer.</summary>
-        public bool IsName(string name) { return !string.IsNullOrEmpty(m_name) && m_name == name; }
     }
 
     /// <summary>
@@ -38,17 +33,12 @@ namespace UnityEngine
         private readonly Dictionary<int, string> m_nextStateTags = new Dictionary<int, string>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         /// <summary>Root motion of the last frame; zero unless the host sets it.</summary>
         public Vector3 deltaPosition { get; set; }
 
         /// <summary>Root rotation of the last frame; identity unless the host sets it.</summary>
         public Quaternion deltaRotation { get; set; } = Quaternion.identity;
-
-        /// <summary>Host side: the state last started by Play (null before any).</summary>
-        public string CurrentStateName { get; private set; }
 
         public bool GetBool(string name) { bool v; return m_bools.TryGetValue(name, out v) && v; }
         public void SetBool(string name, bool value) { m_bools[name] = value; }
@@ -68,21 +58,24 @@ namespace UnityEngine
 
         public void SetLayerWeight(int layerIndex, float weight) { m_layerWeights[layerIndex] = weight; }
 
-        /// <summary>Starts a state on layer 0 by name (recorded only).</summary>
+        /// <summary>Starts a state by name (recorded for the host; clips are art).</summary>
         public void Play(string stateName) { CurrentStateName = stateName; }
+
+        /// <summary>Host: the state last started with Play.</summary>
+        public string CurrentStateName { get; private set; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string tag;
             if (!m_stateTags.TryGetValue(layerIndex, out tag)) tag = "Idle";
-            return new AnimatorStateInfo(layerIndex == 0 ? CurrentStateName : null, tag);
+            return new AnimatorStateInfo(tag);
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
         {
             string tag;
             m_nextStateTags.TryGetValue(layerIndex, out tag);
-            return new AnimatorStateInfo(null, tag ?? "");
+            return new AnimatorStateInfo(tag ?? "");
         }
 
         /// <summary>Host side: the tag of the layer's current state.</summary>

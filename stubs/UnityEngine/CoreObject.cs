@@ -153,8 +153,7 @@ namespace UnityEngine
                 return m_transform;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (activeInHierarchy) EngineLoop.Awake(c);
@@ -303,11 +302,6 @@ namespace UnityEngine
                 return null;
             }
             return Coroutine.Start(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_owner == this) routine.Stop();
         }
 
         public void StopAllCoroutines()

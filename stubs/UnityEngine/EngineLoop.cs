@@ -20,9 +20,6 @@ namespace UnityEngine
         /// <summary>Raised by Reset after every object is destroyed; stand-ins with static state clear it.</summary>
         public static event Action Resetting;
 
-        /// <summary>Live GameObjects, a snapshot in creation order.</summary>
-        internal static GameObject[] AllObjects { get { return s_objects.ToArray(); } }
-
         /// <summary>
         /// One frame: time; trigger enter/exit; Start then Update; coroutines on null, nested and seconds;
         /// OnAnimatorMove; coroutines on WaitForEndOfFrame.
@@ -238,8 +235,6 @@ namespace UnityEngine
         public static void Log(object message) { Write("log", message); }
         public static void LogWarning(object message) { Write("warning", message); }
         public static void LogError(object message) { Write("error", message); }
-        public static void LogFormat(string format, params object[] args) { Write("log", string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("warning", string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { Write("error", string.Format(format, args)); }
 
         private static void Write(string level, object message)

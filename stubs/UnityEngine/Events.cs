@@ -15,7 +15,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) m_listeners.Add(call); }
         protected void Remove(Delegate call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
 
         /// <summary>A copy of the listeners, so a listener may add or remove others while invoked.</summary>
         protected Delegate[] Listeners() { return m_listeners.ToArray(); }

@@ -48,9 +48,6 @@ namespace UnityEngine
         /// <summary>True when the last Move was stopped by a box below.</summary>
         public bool isGrounded { get; private set; }
 
-        /// <summary>The last Move's actual displacement divided by Time.deltaTime.</summary>
-        public Vector3 velocity { get; private set; }
-
         /// <summary>Capsule's axis-aligned box: radius across, height (at least the diameter) tall.</summary>
         public override Bounds bounds
         {
@@ -93,7 +90,6 @@ namespace UnityEngine
             }
             transform.position = target;
             isGrounded = (flags & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? (target - start) * (1f / Time.deltaTime) : Vector3.zero;
             return flags;
         }
     }
@@ -122,12 +118,6 @@ namespace UnityEngine
         {
             RaycastHit hit;
             return Cast(origin, direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Cast(origin, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
@@ -220,7 +210,7 @@ namespace UnityEngine
                 {
                     best = distance;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + dir * distance, distance = distance, collider = box };
+                    hitInfo = new RaycastHit { point = origin + dir * distance, collider = box };
                 }
             }
             return found;

@@ -32,17 +32,8 @@ namespace UnityEngine
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-
-        public Transform root
-        {
-            get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; }
-        }
-
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -81,7 +72,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformPoint(Vector3 position) { return this.position + rotation * position; }
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
         public Vector3 InverseTransformPoint(Vector3 position) { return Quaternion.Inverse(rotation) * (position - this.position); }
 
         /// <summary>Moves along the transform's own axes.</summary>
