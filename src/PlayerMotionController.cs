@@ -325,6 +325,10 @@ public abstract class PlayerMotionController : MonoBehaviour
             SwitchMotor(m_swimmingMotor);
             m_state = PlayerState.Swimming;
             Animator.SetBool("IsSwimming", true);
+            if (m_swimIK != null)
+            {
+                m_swimIK.Enable();
+            }
         }
         if (m_swimmingMotor != null)
         {
