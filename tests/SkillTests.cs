@@ -52,23 +52,26 @@ public class SkillTests : SceneTest
     public void NextAndPreviousBrowseTheRingOfSlotsAndTabsSwitchClass()
     {
         Press("SkillWindow");
-        List<Skill> skills = Skills(CurrentClass);
-        Browse("Previous");
-        Assert.Equal(skills[0].Name, TextOf("Name"));
-        for (int k = 1; k < skills.Count + 1; k++)
-        {
-            Browse("Next");
-            int selected = System.Math.Min(k, skills.Count - 1);
-            Assert.Equal(skills[selected].Name, TextOf("Name"));
-            AssertSlotsShow(skills, selected);
-        }
-        Browse("Previous");
-        Assert.Equal(skills[skills.Count - 2].Name, TextOf("Name"));
-        AssertSlotsShow(skills, skills.Count - 2);
+        // Turns back in the middle of the list and at both ends.
+        BrowseSteps(Skills(CurrentClass), "PNNNNPPPPNPNNNN" + new string('N', 10) + "P");
 
         Find<Button>(Panel + "Tabs/Ranger").onClick.Invoke();
         Assert.Equal(SkillDatabase.RangerSkills[0].Name, TextOf("Name"));
         AssertSlotsShow(SkillDatabase.RangerSkills, 0);
+        BrowseSteps(SkillDatabase.RangerSkills, "NNPNNN");
+    }
+
+    /// <summary>Browses N(ext) and P(revious) steps; each selects the skill at Nexts less Previouses, held within the list.</summary>
+    static void BrowseSteps(List<Skill> skills, string steps)
+    {
+        int selected = 0;
+        foreach (char step in steps)
+        {
+            Browse(step == 'N' ? "Next" : "Previous");
+            selected = System.Math.Max(0, System.Math.Min(skills.Count - 1, selected + (step == 'N' ? 1 : -1)));
+            Assert.Equal(skills[selected].Name, TextOf("Name"));
+            AssertSlotsShow(skills, selected);
+        }
     }
 
     /// <summary>Every slot on screen (two spacings either side of the selection) shows the skill at its place.</summary>

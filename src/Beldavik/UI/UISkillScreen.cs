@@ -402,31 +402,13 @@ namespace Beldavik.UI
             // frame on.
             m_isChangingSlots = true;
 
-            // Show the extra skill slot to the right.
+            // Turning from a leftward scroll: pick the extra slot for the right side.
             if (m_scrollDirection < 0 && m_slots[m_selectedSlot].SkillIndex + m_slots.Length / 2 < skillCount)
             {
-                if (m_slots[m_selectedSlot].SkillIndex < m_slots.Length / 2)
-                {
-                    // Near the start of the list, the leftward scroll did not move the extra slot.
-                    // It is therefore recomputed as the slot N/2 places before the selected one,
-                    // wrapping around. For example, with 5 slots and slot 1 selected, it is slot
-                    // 4. The increment after the scroll then advances it.
-                    m_extraSlot = m_selectedSlot - m_slots.Length / 2;
-                    if (m_extraSlot < 0)
-                    {
-                        m_extraSlot = m_slots.Length + m_extraSlot;
-                    }
-                }
-                else
-                {
-                    // Show the extra slot in the next position (right direction) but off screen.
-                    m_slots[m_extraSlot].RectTransform.anchoredPosition = Vector2.right * (m_slots.Length / 2) * m_slotSpacing;
-
-                    Skill skill = GetSkill(m_slots[m_selectedSlot].SkillIndex + m_slots.Length / 2);
-                    m_slots[m_extraSlot].Show();
-                    m_slots[m_extraSlot].SetIcon(skill.SkillWindowIcon);
-                    m_slots[m_extraSlot].SkillIndex = m_slots[m_selectedSlot].SkillIndex + m_slots.Length / 2;
-                }
+                // On turning, the slots already hold the skills N/2 either side of the selection;
+                // only the extra slot changes: the slot N/2 after the selected one, wrapping
+                // around. The increment after the scroll then advances it.
+                m_extraSlot = (m_selectedSlot + m_slots.Length / 2) % m_slots.Length;
             }
 
             // Remembered so that the next move knows which side the extra slot is on.
@@ -520,30 +502,12 @@ namespace Beldavik.UI
             // As in InternalSelectNextSkill, set before the first yield.
             m_isChangingSlots = true;
             
-            // Show the extra skill slot to the left.
+            // Turning from a rightward scroll: pick the extra slot for the left side.
             if (m_scrollDirection > 0 && m_slots[m_selectedSlot].SkillIndex - m_slots.Length / 2 >= 0)
             {
-                // Mirror of the rightward case. Near the end of the list, the rightward scroll did
-                // not move the extra slot, so it is taken as the slot N/2 places after the
-                // selected one, wrapping around.
-                if ((skillCount - (m_slots[m_selectedSlot].SkillIndex + 1)) < m_slots.Length / 2)
-                {
-                    m_extraSlot = m_selectedSlot + m_slots.Length / 2;
-                    if (m_extraSlot >= m_slots.Length)
-                    {
-                        m_extraSlot = m_extraSlot - m_slots.Length;
-                    }
-                }
-                else
-                {
-                    // Show the extra slot in the previous position (left direction) but off screen.
-                    m_slots[m_extraSlot].RectTransform.anchoredPosition = -Vector2.right * (m_slots.Length / 2) * m_slotSpacing;
-
-                    Skill skill = GetSkill(m_slots[m_selectedSlot].SkillIndex - m_slots.Length / 2);
-                    m_slots[m_extraSlot].Show();
-                    m_slots[m_extraSlot].SetIcon(skill.SkillWindowIcon);
-                    m_slots[m_extraSlot].SkillIndex = m_slots[m_selectedSlot].SkillIndex - m_slots.Length / 2;
-                }
+                // Mirror of the rightward case: the slot N/2 before the selected one, wrapping
+                // around. The decrement after the scroll then moves it back.
+                m_extraSlot = (m_selectedSlot + m_slots.Length - m_slots.Length / 2) % m_slots.Length;
             }
 
             // Remembered so that the next move knows which side the extra slot is on.
