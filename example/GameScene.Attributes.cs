@@ -36,14 +36,10 @@ public static partial class GameScene
 
 /// <summary>
 /// The example's attribute screen: names its rows when it starts (after their Awake), then on each
-/// frame where the player's current class has changed hands that class to every row. A class is
-/// given 3 attribute points the first time it is shown.
+/// frame where the player's current class has changed hands that class to every row.
 /// </summary>
 public class AttributeScreen : MonoBehaviour
 {
-    /// <summary>Points a class gets to spend when first shown.</summary>
-    public const int StartPoints = 3;
-
     static readonly string[] s_tooltips =
     {
         "Raises critical damage.",
@@ -58,7 +54,6 @@ public class AttributeScreen : MonoBehaviour
     private AttributeField[] m_fields;
 
     private PlayerClass m_playerClass;
-    private readonly HashSet<PlayerClass> m_givenPoints = new HashSet<PlayerClass>();
 
     /// <summary>The class the rows show (null until the player has one).</summary>
     public PlayerClass PlayerClass { get { return m_playerClass; } }
@@ -82,14 +77,10 @@ public class AttributeScreen : MonoBehaviour
         }
     }
 
-    /// <summary>Hands the class to every row, with 3 points to spend the first time.</summary>
+    /// <summary>Hands the class to every row.</summary>
     public void ShowClass(PlayerClass playerClass)
     {
         m_playerClass = playerClass;
-        if (m_givenPoints.Add(playerClass))
-        {
-            playerClass.AttributePoints = StartPoints;
-        }
         foreach (AttributeField field in m_fields)
         {
             field.OnPlayerClassChanged(playerClass);

@@ -47,6 +47,7 @@ public class PlayerClassManager : MonoBehaviour
     private void Awake()
     {
         m_character = GetComponent<PlayerCharacter>();
+        m_character.LeveledUp += HandleLeveledUp;
 
         ForEachClass((PlayerClass playerClass) =>
         {
@@ -144,6 +145,19 @@ public class PlayerClassManager : MonoBehaviour
                 action(playerClass);
             }
         }
+    }
+
+    /// <summary>
+    /// The level is the player's, so every class gets the level's attribute points and its stats
+    /// recalculated with the new level. Health and energy stay as they are.
+    /// </summary>
+    private void HandleLeveledUp(ILevelingCharacter character)
+    {
+        ForEachClass((PlayerClass playerClass) =>
+        {
+            playerClass.AttributePoints += character.AttributePointsPerLevel;
+            playerClass.CalculateStats(m_character);
+        });
     }
 
     private void Activate(PlayerClass playerClass)

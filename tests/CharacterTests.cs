@@ -171,7 +171,6 @@ public class CharacterTests : SceneTest
         Assert.Equal(50, warrior.Stats.MaxEnergy);
         Assert.Equal(280, Player.Stats.MaxHealth);
         Capture(() => Player.GainXP(100));
-        warrior.CalculateStats(Player);
         Assert.Equal(290, warrior.Stats.MaxHealth);
         Assert.Equal(55, warrior.Stats.MaxEnergy);
 

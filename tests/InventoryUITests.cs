@@ -21,10 +21,11 @@ public class InventoryUITests : SceneTest
     static T Item<T>(string name) where T : UnityEngine.Object { return Resources.Load<T>("Inventory/" + name); }
 
     [Fact]
-    public void AttributeRowSpendsThreePointsAndRefundsThem()
+    public void LevelUpGivesEveryClassPointsAndStats_TheRowSpendsThemAndRefunds()
     {
         AttributeField row = Find<AttributeField>("UI/Attributes/Strength");
         PlayerClass playerClass = Find<AttributeScreen>("UI/Attributes").PlayerClass;
+        PlayerClass ranger = Find<PlayerClassManager>("Player").GetPlayerClass(PlayerClassType.Ranger);
         Assert.Same(PlayerController.GetInstance().CurrentClass, playerClass);
         Text value = Find<Text>("UI/Attributes/Strength/Value");
         int start = playerClass.Attributes.Strength, changed = 0, tooltips = 0;
@@ -32,7 +33,15 @@ public class InventoryUITests : SceneTest
         row.ShowingTooltip += f => tooltips++;
         Assert.Equal(start.ToString(), value.text);
         Assert.Equal("Strength", Find<Text>("UI/Attributes/Strength/Name").text);
+        Run("click UI/Attributes/Strength/Plus"); // level 1: no points
+        Assert.Equal(start, playerClass.Attributes.Strength);
 
+        int health = playerClass.Health, maxHealth = playerClass.Stats.MaxHealth;
+        Run("call Player:PlayerCharacter GainXP 130");
+        Assert.Equal(3, playerClass.AttributePoints);
+        Assert.Equal(3, ranger.AttributePoints);
+        Assert.Equal(maxHealth + 10, playerClass.Stats.MaxHealth);
+        Assert.Equal(health, playerClass.Health);
         for (int i = 0; i < 4; i++) Run("click UI/Attributes/Strength/Plus");
         Assert.Equal((start + 3).ToString(), value.text);
         Assert.Equal(start + 3, playerClass.Attributes.Strength);
