@@ -1,3 +1,4 @@
+using Beldavik.Saving;
 using System;
 using UnityEngine;
 
@@ -99,7 +100,8 @@ public class PlayerClassManager : MonoBehaviour
 
     /// <summary>
     /// Switches to an unlocked class and sends OnPlayerClassChanged to the player. Choosing the
-    /// current class, or a locked one, does nothing.
+    /// current class, or a locked one, does nothing. A held projectile is dropped; the new class
+    /// goes on swimming (same depth, air and under-water state) or riding where the old one was.
     /// </summary>
     public void ChangeClass(PlayerClassType type)
     {
@@ -109,9 +111,24 @@ public class PlayerClassManager : MonoBehaviour
             return;
         }
 
-        m_currentClass.umaDynamicAvatar.gameObject.SetActive(false);
+        PlayerController player = GetComponent<PlayerController>();
+        PlayerSwimmingSaveData swimState = player.GetSwimmingSaveData();
+        bool isRiding = player.IsRiding;
+        player.OnCancelProjectile();
+
+        PlayerClass previousClass = m_currentClass;
         m_currentClass = playerClass;
+        HorseController horse = previousClass.controller.OnClassDeactivated();
+        previousClass.umaDynamicAvatar.gameObject.SetActive(false);
         Activate(m_currentClass);
+        if (swimState != null)
+        {
+            player.OnRestoreSwimState(swimState);
+        }
+        if (isRiding)
+        {
+            player.OnForceMountHorse(horse);
+        }
 
         SendMessage("OnPlayerClassChanged", SendMessageOptions.DontRequireReceiver);
     }

@@ -236,6 +236,25 @@ public abstract class PlayerMotionController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Called by the PlayerClassManager when another class becomes the current one: this class
+    /// leaves combat, the water and the horse, back to exploration. Returns the horse it rode.
+    /// </summary>
+    internal HorseController OnClassDeactivated()
+    {
+        HorseController horse = m_horse;
+        OnResetCombatState();
+        OnDeepWaterExit(null);
+        if (m_state == PlayerState.HorseRiding)
+        {
+            m_state = PlayerState.Exploration;
+            Animator.SetBool("IsRiding", false);
+            SwitchMotor(m_landMotor);
+        }
+        m_horse = null;
+        return horse;
+    }
+
     #region Water
     public virtual void OnDeepWaterEnter(WaterVolume volume)
     {
@@ -343,6 +362,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         if (isUnderWater != m_isUnderWater)
         {
             m_isUnderWater = isUnderWater;
+            Animator.SetBool("IsUnderWater", isUnderWater);
             if (PlayerController.CurrentClass != null && PlayerController.CurrentClass.controller == this)
             {
                 PlayerController.OnUnderwaterChanged(isUnderWater);
@@ -353,7 +373,6 @@ public abstract class PlayerMotionController : MonoBehaviour
     private void UpdateAnimatorSwimming()
     {
         UpdateMoveInput();
-        Animator.SetBool("IsUnderWater", m_isUnderWater);
     }
 
     /// <summary>
@@ -612,7 +631,6 @@ public abstract class PlayerMotionController : MonoBehaviour
         }
 
         OnResetCombatState();
-        PlayerController.SendMessage("OnClassWeaponChanged", PlayerClass, SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>
@@ -661,12 +679,14 @@ public abstract class PlayerMotionController : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves combat stance at once (class change, death, water): back to exploration.
+    /// Leaves combat stance at once (class change, death, water): back to exploration. Leaving
+    /// combat sends OnClassWeaponChanged, so the shield goes back on its mount.
     /// </summary>
     protected void OnResetCombatState()
     {
         m_isSwappingWeapons = false;
-        if (m_state == PlayerState.Combat)
+        bool wasInCombat = m_state == PlayerState.Combat;
+        if (wasInCombat)
         {
             m_state = PlayerState.Exploration;
         }
@@ -677,6 +697,10 @@ public abstract class PlayerMotionController : MonoBehaviour
         if (Animator != null)
         {
             Animator.SetBool("IsInCombatStance", false);
+        }
+        if (wasInCombat && PlayerController != null)
+        {
+            PlayerController.SendMessage("OnClassWeaponChanged", PlayerClass, SendMessageOptions.DontRequireReceiver);
         }
     }
 

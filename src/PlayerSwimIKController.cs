@@ -32,7 +32,7 @@ public class PlayerSwimIKController : MonoBehaviour
 
 	private LookAtIK m_lookIK;
 
-	private void Start()
+	private void Awake()
 	{
 		m_lookIK = GetComponent<LookAtIK>();
 		m_targetWeight = 0f;

@@ -116,8 +116,10 @@ public class CombatTests : SceneTest
         Send("Player/Ranger", "OnDrawBowStringEnd");
         Assert.False(bow.IsDrawn);
         Send("Player/Ranger", "OnDrawBowStringBegin");
+        Send("Player/Ranger", "OnInstantiateProjectile");
         Press("Class_Warrior");
         Assert.False(bow.IsDrawn);
+        Assert.False(Player.HasArrowInHand);
     }
 
     [Fact]
@@ -130,6 +132,15 @@ public class CombatTests : SceneTest
         Send("Player", "OnPlayerExitCombat");
         Frames(200);
         Assert.False(Player.IsInCombatStance);
+        Assert.Equal("BackSocket", shield.parent.name);
+
+        // Leaving combat at once, by a class change or death, puts it back too.
+        Draw(null);
+        Press("Class_Ranger");
+        Assert.Equal("BackSocket", shield.parent.name);
+        Draw("Class_Warrior");
+        Assert.Equal("LeftHandSocket", shield.parent.name);
+        Player.Character.TakeDamage(null, 100000);
         Assert.Equal("BackSocket", shield.parent.name);
     }
 

@@ -88,6 +88,8 @@ public class SaveTests : SceneTest, IDisposable
         Player.transform.position = new Vector3(30f, 0f, 0f);
         Frames(30);
         Assert.True(Player.IsSwimming);
+        GameObject.Find("Player/Warrior").GetComponent<PlayerSwimmingMotor>().DesiredDepth = -3f;
+        Frames(30);
         Press("Class_Ranger");
         horse.OnDespawn(false);
         UnitySceneManager.LoadScene("Forest");
@@ -102,6 +104,7 @@ public class SaveTests : SceneTest, IDisposable
         Assert.Equal(Quaternion.Euler(0f, 90f, 0f).y, Player.transform.rotation.y, 4);
         Frames(2);
         Assert.False(Player.IsSwimming);
+        Assert.False(warrior.model.GetComponent<Animator>().GetBool("IsUnderWater"));
 
         HorseController loaded = HorseManager.LoadedHorse;
         Assert.True(loaded.IsActive);

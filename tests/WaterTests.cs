@@ -122,6 +122,17 @@ public class WaterTests : SceneTest
         Assert.True(Meter.gameObject.activeSelf);
         Frames(150);
         Assert.InRange(Breath.GetAirSupply(), 0.35f, 0.55f);
+
+        // A class change goes on swimming at the same depth, air and under-water state.
+        float air = Breath.GetAirSupply();
+        PlayerMotionController warrior = Motion;
+        Press("Class_Ranger");
+        Assert.Equal(PlayerState.Exploration, warrior.State);
+        Assert.Equal(PlayerState.Swimming, Motion.State);
+        Assert.True(Motion.IsUnderWater);
+        Assert.InRange(Breath.GetAirSupply(), air - 0.01f, air);
+        Assert.Equal(-3f, Y, 2);
+        Assert.True(Meter.gameObject.activeSelf);
         int health = Player.Character.Health;
         Frames(180);
         Assert.Equal(0f, Breath.GetAirSupply());
