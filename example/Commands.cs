@@ -62,7 +62,7 @@ public static class Commands
             case "press": Press(a[1]); return null;
             case "hold": InputManager.SetButton(a[1], true); return null;
             case "release": InputManager.SetButton(a[1], false); return null;
-            case "axis": InputManager.SetAxis(a[1], ParseFloat(a[2])); return null;
+            case "axis": InputManager.SetAxis((string)Convert(a[1], typeof(string)), ParseFloat(a[2])); return null;
             case "send":
                 FindObject(a[1]).SendMessage(a[2], a.Count > 3 ? ParseLoose(a[3]) : null, SendMessageOptions.DontRequireReceiver);
                 return null;
@@ -241,15 +241,17 @@ public static class Commands
         object value;
         PropertyInfo p = type.GetProperty(part, Members);
         if (p != null) value = p.GetValue(instance);
-        else
-        {
-            // Private fields of base classes too (FlattenHierarchy leaves them out).
-            FieldInfo f = null;
-            for (Type t = type; f == null && t != null; t = t.BaseType) f = t.GetField(part, Members);
-            value = (f ?? throw new ArgumentException("no member " + part + " on " + type.Name)).GetValue(instance);
-        }
+        else value = FindField(type, part).GetValue(instance);
         if (index >= 0) value = ((IList)value)[index];
         return value;
+    }
+
+    /// <summary>The named field, private ones of base classes too (FlattenHierarchy leaves them out).</summary>
+    static FieldInfo FindField(Type type, string name)
+    {
+        FieldInfo f = null;
+        for (Type t = type; f == null && t != null; t = t.BaseType) f = t.GetField(name, Members);
+        return f ?? throw new ArgumentException("no member " + name + " on " + type.Name);
     }
 
     static void SetPath(object target, string path, string text)
@@ -260,7 +262,7 @@ public static class Commands
         object instance = target is Type ? null : target;
         PropertyInfo p = type.GetProperty(path, Members);
         if (p != null) { p.SetValue(instance, Convert(text, p.PropertyType)); return; }
-        FieldInfo f = type.GetField(path, Members) ?? throw new ArgumentException("no member " + path + " on " + type.Name);
+        FieldInfo f = FindField(type, path);
         f.SetValue(instance, Convert(text, f.FieldType));
     }
 

@@ -30,10 +30,6 @@ public class Buff
 
     private float m_elapsedTime;
 
-    public Buff()
-    {
-    }
-
     /// <summary>
     /// A buff lasting the given seconds (0 never expires) with the given flat bonuses.
     /// </summary>

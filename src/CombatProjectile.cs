@@ -10,9 +10,6 @@ public class CombatProjectile : MonoBehaviour
     [SerializeField]
     private float m_speed = 20f;
 
-    [SerializeField]
-    private float m_lifetime = 5f;
-
     private readonly List<PooledProjectile> m_pool = new List<PooledProjectile>();
 
     /// <summary>
@@ -38,13 +35,13 @@ public class CombatProjectile : MonoBehaviour
     }
 
     /// <summary>
-    /// Launches a spawned copy toward the homing target if one is given, else toward the position.
-    /// The copy only flies; what it hits is not worked out here, so owner and target go unused.
+    /// Launches a spawned copy straight toward the position. The copy only flies; what it hits is
+    /// not worked out here, so owner, target and homing target go unused.
     /// </summary>
     public void Fire(PooledProjectile projectile, Character owner, Character target, Transform homingTarget, Vector3 targetPosition)
     {
         projectile.transform.SetParent(null, true);
-        projectile.Launch(homingTarget, targetPosition, m_speed, m_lifetime);
+        projectile.Launch(targetPosition, m_speed);
     }
 
     /// <summary>

@@ -600,7 +600,7 @@ public abstract class PlayerMotionController : MonoBehaviour
         }
 
         PlayerClass.castingSkill = skill;
-        PlayerClass.castingSkillInstance = new SkillInstance(skill);
+        PlayerClass.castingSkillInstance = new SkillInstance();
         AnimSetTrigger("CastSkill");
     }
 

@@ -6,21 +6,16 @@ using UnityEngine;
 public class PooledProjectile : MonoBehaviour
 {
     private bool m_isFlying;
-    private Transform m_homingTarget;
     private Vector3 m_targetPosition;
     private float m_speed;
-    private float m_timeLeft;
 
     /// <summary>
-    /// Flies toward the homing target if one is given, else toward the position, until it arrives
-    /// or its lifetime ends.
+    /// Flies straight toward the position until it arrives.
     /// </summary>
-    public void Launch(Transform homingTarget, Vector3 targetPosition, float speed, float lifetime)
+    public void Launch(Vector3 targetPosition, float speed)
     {
-        m_homingTarget = homingTarget;
         m_targetPosition = targetPosition;
         m_speed = speed;
-        m_timeLeft = lifetime;
         m_isFlying = true;
     }
 
@@ -31,14 +26,8 @@ public class PooledProjectile : MonoBehaviour
             return;
         }
 
-        if (m_homingTarget != null)
-        {
-            m_targetPosition = m_homingTarget.position;
-        }
-
         transform.position = Vector3.MoveTowards(transform.position, m_targetPosition, m_speed * TimeManager.deltaTime);
-        m_timeLeft -= TimeManager.deltaTime;
-        if (Vector3.Distance(transform.position, m_targetPosition) < 0.01f || m_timeLeft <= 0f)
+        if (Vector3.Distance(transform.position, m_targetPosition) < 0.01f)
         {
             Expire();
         }

@@ -3,13 +3,10 @@
 /// </summary>
 public class SkillInstance
 {
-    public SkillInstance(Skill skill)
+    public SkillInstance()
     {
-        Skill = skill;
         IsActive = true;
     }
-
-    public Skill Skill { get; private set; }
 
     /// <summary>
     /// False once the effect has ended or was cancelled.

@@ -43,36 +43,28 @@ public class CharacterTests : SceneTest
     }
 
     [Fact]
-    public void Buff_RaisesMaxHealthOnce_AndExpires()
+    public void Buff_RaisesMaxHealthOnce_ZeroDurationStays_SameFrameExpiriesRaiseOnce()
     {
         int changes = 0;
         Buff buff = new Buff(2f, 50);
         Wolf.AddBuff(buff);
+        Wolf.AddBuff(new Buff(0f, 10));
+        Wolf.AddBuff(new Buff(2f, 20));
         Wolf.BuffsChanged += c => changes++;
         Wolf.AddBuff(buff);
-        Assert.Equal(150, Wolf.Stats.MaxHealth);
-        Assert.Equal(1, Wolf.BuffCount);
+        Assert.Equal(180, Wolf.Stats.MaxHealth);
+        Assert.Equal(3, Wolf.BuffCount);
         Assert.Equal(0, changes);
 
         Frames(90);
-        Assert.Equal(0, Wolf.BuffCount);
-        Assert.Equal(100, Wolf.Stats.MaxHealth);
+        Assert.Equal(1, Wolf.BuffCount);
+        Assert.Equal(110, Wolf.Stats.MaxHealth);
         Assert.Equal(1, changes);
     }
 
     [Fact]
-    public void BuffExpiry_ZeroDurationStays_SameFrameExpiriesRaiseOnce_PlayerBuffsExpireToo()
+    public void PlayerBuffsExpireOnTheCurrentClass()
     {
-        int changes = 0;
-        Wolf.AddBuff(new Buff(0f, 10));
-        Wolf.AddBuff(new Buff(1f, 20));
-        Wolf.AddBuff(new Buff(1f, 30));
-        Wolf.BuffsChanged += c => changes++;
-        Frames(60);
-        Assert.Equal(1, Wolf.BuffCount);
-        Assert.Equal(110, Wolf.Stats.MaxHealth);
-        Assert.Equal(1, changes);
-
         int before = Player.Stats.MaxHealth;
         Player.AddBuff(new Buff(1f, 40));
         Assert.Equal(before + 40, Player.Stats.MaxHealth);

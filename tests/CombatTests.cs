@@ -277,18 +277,18 @@ public class CombatTests : SceneTest
             {
                 if (!method.Name.StartsWith("OnPlay") || !method.Name.EndsWith("Sound") || method.Name == "OnPlayLandingSound") continue;
                 Send("Player", method.Name);
-                Assert.Equal(gender + method.Name.Substring(6, method.Name.Length - 11), MasterAudio.PlayingSoundGroups.Last());
+                Assert.Equal(gender + method.Name.Substring(6, method.Name.Length - 11), PlayingSoundGroups().Last());
             }
         }
 
         Frames(1);
         Send("Player/Ranger", "OnPlayLandingSound");
-        Assert.Equal("Landing", MasterAudio.PlayingSoundGroups.Last());
+        Assert.Equal("Landing", PlayingSoundGroups().Last());
         Send("Player", "OnCharacterEnterWater");
         Assert.Equal("", Capture(() => Send("Player", "OnPlayLandingSound")));
         Player.ClassManager.ChangeClass(PlayerClassType.Warrior);
         Send("Player", "OnHorseSummoned");
-        Assert.Equal("HorseWhistle", MasterAudio.PlayingSoundGroups.Last());
+        Assert.Equal("HorseWhistle", PlayingSoundGroups().Last());
     }
 }
 

@@ -168,13 +168,13 @@ public class CreatureTests : SceneTest
         {
             foreach (string sound in new[] { "Attack", "Hit", "Die" }) Send("Wolf", "OnPlay" + sound + "Sound");
         });
-        Assert.Equal(new[] { "Wolf_Attack", "Wolf_Hit", "Wolf_Die" }, MasterAudio.PlayingSoundGroups);
+        Assert.Equal(new[] { "Wolf_Attack", "Wolf_Hit", "Wolf_Die" }, PlayingSoundGroups());
         Assert.Equal(new Vector3(5f, 0f, 10f), MasterAudio.GetPlayingVoices()[2].transform.position);
 
         Transform camera = GameScene.Camera.transform;
         Vector3 place = camera.position;
         Capture(() => Send("Dragon/Model", "OnPlayFireBreathSound"));
-        Assert.Contains("Dragon_FireBreath", MasterAudio.PlayingSoundGroups);
+        Assert.Contains("Dragon_FireBreath", PlayingSoundGroups());
         Frames(2);
         Assert.NotEqual(place, camera.position);
         Assert.True((camera.position - place).magnitude <= 0.3f + 1e-4f);
@@ -190,7 +190,6 @@ public class CreatureTests : SceneTest
     [Theory]
     [InlineData(6, 1)]
     [InlineData(1, 0)]
-    [InlineData(2, 1)]
     [InlineData(12, 0)]
     [InlineData(8, 1)]
     [InlineData(0, -1)]

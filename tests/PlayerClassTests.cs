@@ -70,7 +70,7 @@ public class PlayerClassTests : SceneTest
     public void Switching_ChangesTheActiveModelStatsAndAim_RefusesLocked_AndCycles()
     {
         PlayerClass ranger = Class(PlayerClassType.Ranger);
-        ranger.castingSkillInstance = new SkillInstance(null);
+        ranger.castingSkillInstance = new SkillInstance();
         int messages = 0;
         Classes.gameObject.AddComponent<ClassChangeProbe>().Changed += () => messages++;
         Capture(() => Press("Class_Ranger"));
@@ -89,7 +89,7 @@ public class PlayerClassTests : SceneTest
 
         Capture(() => Press("CycleClass"));
         Assert.Same(Class(PlayerClassType.Warrior), Classes.CurrentClass);
-        ranger.castingSkillInstance = new SkillInstance(null);
+        ranger.castingSkillInstance = new SkillInstance();
         Capture(() => Press("CycleClass"));
         Assert.Same(ranger, Classes.CurrentClass);
         Assert.False(ranger.castingSkillInstance.IsActive);

@@ -38,6 +38,12 @@ public abstract class SceneTest : IDisposable
         return log.ToString();
     }
 
+    /// <summary>The sound group of every voice playing now, in play order.</summary>
+    protected static string[] PlayingSoundGroups()
+    {
+        return Array.ConvertAll(DarkTonic.MasterAudio.MasterAudio.GetPlayingVoices(), v => v.SoundGroup);
+    }
+
     protected static T Find<T>(string path) where T : Component
     {
         return GameObject.Find(path).GetComponent<T>();

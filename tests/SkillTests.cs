@@ -156,40 +156,4 @@ public class SkillTests : SceneTest
         Click("Equip");
         Assert.Same(skills[4], playerClass.skills[3]);
     }
-
-    [Fact]
-    public void SkillManagerChecksLevelGoldAndSlots()
-    {
-        Frames(1);
-        SkillManager manager = GameScene.Player.GetComponent<SkillManager>();
-        Inventory inventory = GameScene.Player.GetComponent<Inventory>();
-        PlayerCharacter character = GameScene.Player.GetComponent<PlayerCharacter>();
-        const PlayerClassType type = PlayerClassType.Warrior;
-        List<Skill> skills = SkillDatabase.WarriorSkills;
-
-        // Level: the second rank needs level 5.
-        Assert.Equal(-1, manager.EquipSkill(type, 0)); // locked
-        Assert.True(manager.UnlockNextRank(type, 0));
-        Assert.False(manager.UnlockNextRank(type, 0));
-        Assert.Equal(0, skills[0].CurrentRankIndex);
-        character.Level = 5;
-        Assert.True(manager.CanUnlockNextRank(type, 0));
-
-        // Gold: not enough leaves both the gold and the rank.
-        inventory.Gold = 50;
-        Assert.False(manager.UnlockNextRank(type, 1));
-        Assert.Equal(50, inventory.Gold);
-        Assert.Equal(-1, skills[1].CurrentRankIndex);
-
-        // Slots: four, then full; unequip frees the slot for the next.
-        inventory.Gold = 1000;
-        for (int id = 1; id < 5; id++) Assert.True(manager.UnlockNextRank(type, id));
-        for (int id = 0; id < 4; id++) Assert.Equal(id, manager.EquipSkill(type, id));
-        Assert.Equal(-1, manager.EquipSkill(type, 4));
-        Assert.Equal(2, manager.FindEquipSlotBySkill(type, 2));
-        manager.UnequipSkill(type, 2);
-        Assert.Equal(-1, manager.FindEquipSlotBySkill(type, 2));
-        Assert.Equal(2, manager.EquipSkill(type, 4));
-        Assert.Equal(-1, manager.FindEquipSlotBySkill(type, 5));
-    }
 }

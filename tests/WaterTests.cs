@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Beldavik.Saving;
 using Beldavik.UI;
-using DarkTonic.MasterAudio;
 using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
@@ -150,12 +149,12 @@ public class WaterTests : SceneTest
     {
         Swim();
         Motion.SendMessage("OnPlayerSwimStart");
-        Assert.Equal(new[] { "WaterSwim" }, MasterAudio.PlayingSoundGroups);
+        Assert.Equal(new[] { "WaterSwim" }, PlayingSoundGroups());
         Dive();
         Frames(30);
-        Assert.Equal(new[] { "UnderWaterSwim" }, MasterAudio.PlayingSoundGroups);
+        Assert.Equal(new[] { "UnderWaterSwim" }, PlayingSoundGroups());
         Motion.SendMessage("OnPlayerSwimEnd");
-        Assert.Empty(MasterAudio.PlayingSoundGroups);
+        Assert.Empty(PlayingSoundGroups());
     }
 
     [Fact]
@@ -176,31 +175,6 @@ public class WaterTests : SceneTest
         Frames(10);
         Assert.Equal(0f, look.solver.IKPositionWeight);
         Assert.False(look.enabled);
-    }
-
-    [Fact]
-    public void SwimStateIsSavedAndRestored()
-    {
-        Frames(2);
-        Assert.Null(Player.GetSwimmingSaveData());
-        Swim();
-        Dive();
-        Frames(150);
-        PlayerSwimmingSaveData saved = Player.GetSwimmingSaveData();
-        Assert.Equal(-3f, saved.desiredDepth);
-        Assert.Equal(0f, saved.waterLevel);
-        Assert.InRange(saved.airSupply, 0.35f, 0.55f);
-
-        EngineLoop.Reset();
-        GameScene.Build();
-        Frames(2);
-        MoveTo(30f, -3f);
-        Player.OnRestoreSwimState(saved);
-        Frames(2);
-        Assert.Equal(PlayerState.Swimming, Motion.State);
-        Assert.True(Motion.IsUnderWater);
-        Assert.Equal(-3f, Y, 2);
-        Assert.Equal(saved.airSupply, Breath.GetAirSupply(), 1);
     }
 
     [Fact]

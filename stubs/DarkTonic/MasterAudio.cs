@@ -25,12 +25,6 @@ namespace DarkTonic.MasterAudio
             s_groups[name] = clipLength;
         }
 
-        /// <summary>Host: the group name of every voice playing now, in play order.</summary>
-        public static string[] PlayingSoundGroups
-        {
-            get { return s_voices.ConvertAll(v => v.SoundGroup).ToArray(); }
-        }
-
         /// <summary>Host: the voices playing now, in play order.</summary>
         public static SoundGroupVariation[] GetPlayingVoices()
         {
@@ -117,9 +111,6 @@ namespace DarkTonic.MasterAudio
 
         /// <summary>Name of the group this voice plays.</summary>
         public string SoundGroup { get; private set; }
-
-        /// <summary>True until the voice finishes or is stopped.</summary>
-        public bool IsPlaying { get { return m_playing; } }
 
         internal void Begin(string group, float length, float delay)
         {
