@@ -32,9 +32,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// An upright capsule moved by Move. Moving down, it stops on the top of the highest
-    /// non-trigger box its bottom would pass through within its x/z footprint, and then is grounded.
-    /// Walls and ceilings do not block it.
+    /// An upright capsule moved by Move. A non-trigger box beside the body at the new x/z
+    /// footprint stops a sideways move when its top is higher than the bottom plus stepOffset, and
+    /// lifts the bottom onto its top when within it. Moving down, it stops on the top of the
+    /// highest non-trigger box its bottom would pass through within its footprint, and then is
+    /// grounded. Ceilings do not block it.
     /// </summary>
     public class CharacterController : Collider
     {
@@ -65,22 +67,28 @@ namespace UnityEngine
             Vector3 start = transform.position;
             Vector3 target = start + motion;
             CollisionFlags flags = CollisionFlags.None;
+            float halfHeight = Math.Max(height, radius * 2f) * 0.5f;
+            float bottom = start.y + center.y - halfHeight;
+            float lifted = bottom;
+            foreach (BoxCollider box in Solids())
+            {
+                Bounds b = box.bounds;
+                if (b.max.y <= lifted || b.min.y >= bottom + 2f * halfHeight || !Covers(b, target)) continue;
+                if (b.max.y <= bottom + stepOffset + Tolerance) lifted = b.max.y;
+                else if (motion.x != 0f || motion.z != 0f) return Move(new Vector3(0f, motion.y, 0f)) | CollisionFlags.Sides;
+            }
+            target.y += lifted - bottom;
             if (motion.y < 0f)
             {
-                float halfHeight = Math.Max(height, radius * 2f) * 0.5f;
-                float bottomBefore = start.y + center.y - halfHeight;
+                float bottomBefore = lifted;
                 float bottomAfter = bottomBefore + motion.y;
-                float footX = target.x + center.x, footZ = target.z + center.z;
                 float landing = float.NegativeInfinity;
-                foreach (BoxCollider box in Physics.LiveColliders<BoxCollider>())
+                foreach (BoxCollider box in Solids())
                 {
-                    if (box.isTrigger || Physics.IsSelfOrChild(box.transform, transform)) continue;
                     Bounds b = box.bounds;
                     float top = b.max.y;
                     if (bottomBefore < top - Tolerance || bottomAfter > top || top <= landing) continue;
-                    float dx = footX - Mathf.Clamp(footX, b.min.x, b.max.x);
-                    float dz = footZ - Mathf.Clamp(footZ, b.min.z, b.max.z);
-                    if (dx * dx + dz * dz <= radius * radius) landing = top;
+                    if (Covers(b, target)) landing = top;
                 }
                 if (!float.IsNegativeInfinity(landing))
                 {
@@ -91,6 +99,21 @@ namespace UnityEngine
             transform.position = target;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             return flags;
+        }
+
+        /// <summary>The live non-trigger boxes of other objects.</summary>
+        private List<BoxCollider> Solids()
+        {
+            return Physics.LiveColliders<BoxCollider>().FindAll(box => !box.isTrigger && !Physics.IsSelfOrChild(box.transform, transform));
+        }
+
+        /// <summary>True when the box's x/z extent meets the footprint (radius around the axis) at position.</summary>
+        private bool Covers(Bounds b, Vector3 position)
+        {
+            float footX = position.x + center.x, footZ = position.z + center.z;
+            float dx = footX - Mathf.Clamp(footX, b.min.x, b.max.x);
+            float dz = footZ - Mathf.Clamp(footZ, b.min.z, b.max.z);
+            return dx * dx + dz * dz <= radius * radius;
         }
     }
 
