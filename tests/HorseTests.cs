@@ -178,12 +178,16 @@ public class HorseTests : SceneTest
         Frames(80);
         Assert.Equal(-1.4f, HorsePosition.y, 2);
 
-        Horse.RootTransform.position = new Vector3(21f, -0.8f, 0f);
-        Frames(1);
+        // The player swims past it and ashore; the horse follows it out onto the ground.
+        Animator animator = Player.CurrentClass.controller.GetComponent<Animator>();
+        animator.deltaPosition = new Vector3(0f, 0f, 0.1f);
+        Frames(30);
+        animator.deltaPosition = new Vector3(-0.1f, 0f, 0f);
+        Frames(140);
+        animator.deltaPosition = Vector3.zero;
+        Frames(60);
         Assert.Equal(HorseState.Exploration, Horse.State);
-        Assert.False(Horse.CanGallop);
-        Horse.RootTransform.position = new Vector3(15f, 0f, 0f);
-        Frames(1);
+        Assert.Equal(0f, HorsePosition.y, 3);
         Assert.Equal(1, probe.Exited);
         Assert.True(Horse.CanGallop);
     }

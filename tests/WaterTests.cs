@@ -71,12 +71,16 @@ public class WaterTests : SceneTest
         Frames(90);
         Assert.Equal(-1.2f, Y, 2);
 
-        MoveTo(21f, -0.8f);
-        Frames(2);
+        // Swimming east it stops at the bank, in the lake; swimming west it climbs the shore's steps.
+        Animator animator = Motion.GetComponent<Animator>();
+        animator.deltaPosition = new Vector3(0.1f, 0f, 0f);
+        Frames(120);
+        Assert.Equal(39.7f, GameScene.Player.transform.position.x, 1);
+        Assert.Equal(PlayerState.Swimming, Motion.State);
+        animator.deltaPosition = new Vector3(-0.1f, 0f, 0f);
+        Frames(220);
         Assert.Equal(PlayerState.Exploration, Motion.State);
-        Assert.Equal(-0.8f, Y, 2);
-        MoveTo(19.5f, 0f);
-        Frames(2);
+        Assert.Equal(0f, Y, 2);
         Assert.Equal("exit", probe.Messages.Last());
     }
 
