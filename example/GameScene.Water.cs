@@ -1,5 +1,6 @@
 // The host's part: the example scene's lake and what the player needs to swim in it.
 using DarkTonic.MasterAudio;
+using RootMotion.FinalIK;
 using UnityEngine;
 
 public static partial class GameScene
@@ -11,9 +12,9 @@ public static partial class GameScene
     /// Lake (WaterVolume, level 0, trigger box down to the floor) with Lake/Floor 10 below the
     /// surface and Lake/Shelf 0.8 below it along the shore; the ground (x -20..20) stops at the shore. Lake/Shore
     /// steps up from the swimming depths to the shelf and from it to the ground; Lake/Banks close the
-    /// other sides. On each class prefab the swim depths (start 1.2, stop 1.0, under water past 1.5)
-    /// and the swimming motor's forces; on the Player the swim sound groups. Built after the player
-    /// and its combat sounds.
+    /// other sides. On each class prefab the swim depths (start 1.2, stop 1.0, under water past 1.5),
+    /// the swimming motor's forces and the swim look IK off; on the Player the swim sound groups.
+    /// Built after the player and its combat sounds.
     /// </summary>
     static partial void BuildWater()
     {
@@ -57,6 +58,9 @@ public static partial class GameScene
             Set(swimming, "m_adjustmentForce", 2f);
             Set(swimming, "m_groundMask", (LayerMask)1);
             Set(swimming, "m_grounCheckOffset", 0.2f);
+            LookAtIK look = prefab.GetComponent<LookAtIK>();
+            look.solver.IKPositionWeight = 0f;
+            look.enabled = false;
         }
 
         // The swim loops last a minute; the other water sounds half a second.
