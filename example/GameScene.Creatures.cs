@@ -61,7 +61,7 @@ public static partial class GameScene
         character.HealthDepleted += c => creature.SendMessage("OnDead");
         creature.AddComponent<CombatController>();
 
-        AIRig rig = Child(creature, "AI", typeof(AIRig)).GetComponent<AIRig>();
+        AIRig rig = Child(creature, "AI").AddComponent<AIRig>();
         rig.AI.AddCustomElement(combat);
         rig.AI.AddCustomElement(animation);
         rig.AI.WorkingMemory.SetItem("walkSpeed", aggressive ? 2f : 1.5f);

@@ -9,9 +9,10 @@ using UnityEngine;
 namespace RAIN.Core
 {
     /// <summary>
-    /// Holds an AI. Each frame it calls AIInit once on each custom element, then Pre and then Post on
-    /// every element. The rig sits on a child of the character, so the AI's body is the rig's parent
-    /// object (or the rig's own object when it has no parent).
+    /// Holds an AI. On waking it calls AIInit on each custom element; each frame it calls AIInit on
+    /// an element added since, then Pre and then Post on every element. The rig sits on a child of
+    /// the character, so the AI's body is the rig's parent object (or the rig's own object when it
+    /// has no parent).
     /// </summary>
     public class AIRig : MonoBehaviour
     {
@@ -21,6 +22,11 @@ namespace RAIN.Core
         public AI AI
         {
             get { return m_ai ?? (m_ai = new AI(this)); }
+        }
+
+        private void Awake()
+        {
+            AI.Init();
         }
 
         private void Update()
@@ -61,7 +67,7 @@ namespace RAIN.Core
         /// <summary>Path finding settings.</summary>
         public RAINNavigator Navigator { get; private set; }
 
-        /// <summary>Scene: adds a custom element; it is initialized in the next rig update.</summary>
+        /// <summary>Scene: adds a custom element; it is initialized when the rig wakes or in its next update.</summary>
         public void AddCustomElement(CustomAIElement element)
         {
             element.AI = this;
@@ -81,6 +87,14 @@ namespace RAIN.Core
 
         internal void Think()
         {
+            CustomAIElement[] elements = Init();
+            foreach (CustomAIElement element in elements) element.Pre();
+            foreach (CustomAIElement element in elements) element.Post();
+        }
+
+        /// <summary>Calls AIInit on each element not yet initialized; returns the elements.</summary>
+        internal CustomAIElement[] Init()
+        {
             CustomAIElement[] elements = m_elements.ToArray();
             foreach (CustomAIElement element in elements)
             {
@@ -88,8 +102,7 @@ namespace RAIN.Core
                 element.m_initialized = true;
                 element.AIInit();
             }
-            foreach (CustomAIElement element in elements) element.Pre();
-            foreach (CustomAIElement element in elements) element.Post();
+            return elements;
         }
     }
 
