@@ -210,13 +210,15 @@ public class HorseTests : SceneTest
         Assert.InRange(HorsePosition.z - start.z, 3f, 9f);
         Assert.Equal(HorsePosition, GameScene.Player.transform.position);
 
-        // The new class rides on; the old one is off the horse.
+        // The new class rides on (sideways, clear of the Dummy); the old one is off the horse.
         Press("Class_Ranger");
         Assert.True(Player.IsRiding);
         Assert.Equal(PlayerState.Exploration, motion.State);
+        InputManager.SetAxis("Vertical", 0f);
+        InputManager.SetAxis("Horizontal", 1f);
         start = HorsePosition;
         Frames(30);
-        Assert.InRange(HorsePosition.z - start.z, 3f, 9f);
+        Assert.InRange(HorsePosition.x - start.x, 3f, 9f);
         Assert.Equal(HorsePosition, GameScene.Player.transform.position);
 
         // A swimmer cannot mount, but a forced mount seats it at once.
