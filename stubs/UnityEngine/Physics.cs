@@ -70,7 +70,8 @@ namespace UnityEngine
             float halfHeight = Math.Max(height, radius * 2f) * 0.5f;
             float bottom = start.y + center.y - halfHeight;
             float lifted = bottom;
-            foreach (BoxCollider box in Solids())
+            List<BoxCollider> solids = Solids();
+            foreach (BoxCollider box in solids)
             {
                 Bounds b = box.bounds;
                 if (b.max.y <= lifted || b.min.y >= bottom + 2f * halfHeight || !Covers(b, target)) continue;
@@ -83,7 +84,7 @@ namespace UnityEngine
                 float bottomBefore = lifted;
                 float bottomAfter = bottomBefore + motion.y;
                 float landing = float.NegativeInfinity;
-                foreach (BoxCollider box in Solids())
+                foreach (BoxCollider box in solids)
                 {
                     Bounds b = box.bounds;
                     float top = b.max.y;
