@@ -123,9 +123,9 @@ public class CreatureControllerAggressive : MonoBehaviour, IStatusEffectHandler
         for (int i = 0; i < m_speedParameters.Length; i++)
         {
             m_originalSpeedValues[i] = m_aiRig.AI.WorkingMemory.GetItem<float>(m_speedParameters[i]);
-            // Memory values get half the animator factor, so percentage 30 stores 0.35 times the
-            // saved value.
-            m_aiRig.AI.WorkingMemory.SetItem(m_speedParameters[i], m_originalSpeedValues[i] * (m_animator.speed / 2.0f));
+            // Memory values get the animator factor, so percentage 30 stores 0.7 times the saved
+            // value.
+            m_aiRig.AI.WorkingMemory.SetItem(m_speedParameters[i], m_originalSpeedValues[i] * m_animator.speed);
         }
 
         return true;

@@ -105,9 +105,9 @@ public class CreatureControllerPassive : MonoBehaviour, IStatusEffectHandler
         for (int i = 0; i < m_speedParameters.Length; i++)
         {
             m_originalSpeedValues[i] = m_aiRig.AI.WorkingMemory.GetItem<float>(m_speedParameters[i]);
-            // Stored speeds scale by half the animator factor, so percentage 30 leaves 0.35 of the
-            // saved value.
-            m_aiRig.AI.WorkingMemory.SetItem(m_speedParameters[i], m_originalSpeedValues[i] * (m_animator.speed / 2.0f));
+            // Stored speeds scale by the animator factor, so percentage 30 leaves 0.7 of the saved
+            // value.
+            m_aiRig.AI.WorkingMemory.SetItem(m_speedParameters[i], m_originalSpeedValues[i] * m_animator.speed);
         }
 
         return true;

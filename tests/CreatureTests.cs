@@ -84,8 +84,8 @@ public class CreatureTests : SceneTest
 
         Assert.True(wolf.OnSlowDownBegin(PlayerCharacter, 30));
         Assert.Equal(0.7f, Model("Wolf").speed, 4);
-        Assert.Equal(2f * 0.35f, Memory<float>("Wolf", "walkSpeed"), 4);
-        Assert.Equal(6f * 0.35f, Memory<float>("Wolf", "runSpeed"), 4);
+        Assert.Equal(2f * 0.7f, Memory<float>("Wolf", "walkSpeed"), 4);
+        Assert.Equal(6f * 0.7f, Memory<float>("Wolf", "runSpeed"), 4);
         wolf.OnSlowDownEnd();
         Assert.Equal(1f, Model("Wolf").speed);
         Assert.Equal(2f, Memory<float>("Wolf", "walkSpeed"));
@@ -101,11 +101,11 @@ public class CreatureTests : SceneTest
     [InlineData(30, 0.7f)]
     [InlineData(150, 0f)]
     [InlineData(-20, 1f)]
-    public void SlowDown_ClampsTheAnimatorSpeed_AndHalvesItForMemory(int percentage, float speed)
+    public void SlowDown_ClampsTheAnimatorSpeed_AndScalesMemoryAlike(int percentage, float speed)
     {
         Find<CreatureControllerPassive>("Deer").OnSlowDownBegin(null, percentage);
         Assert.Equal(speed, Model("Deer").speed, 4);
-        Assert.Equal(8f * speed / 2f, Memory<float>("Deer", "runSpeed"), 4);
+        Assert.Equal(8f * speed, Memory<float>("Deer", "runSpeed"), 4);
     }
 
     [Fact]
