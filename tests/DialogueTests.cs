@@ -43,6 +43,10 @@ public class DialogueTests : SceneTest
         Assert.Contains("no sound group named 'Nope'", Play("Speak(Nope)"));
         Assert.Contains("Speak() sound name is an empty string", Play("Speak()"));
         Assert.Empty(DialogueManager.RunningCommands);
+
+        // A speaker without lip sync still speaks to the end.
+        Play("Speak(Guard_Hello)", "Dummy", 60);
+        Assert.Empty(DialogueManager.RunningCommands);
     }
 
     [Fact]
@@ -58,6 +62,8 @@ public class DialogueTests : SceneTest
         Assert.Empty(DialogueManager.RunningCommands);
 
         Assert.Contains("SpeakBark() speaker has no BarkBridge component", Play("SpeakBark(Guard_Bye)", "Captain", 40));
+        Assert.Contains("SpeakBark() speaker has no BarkBridge component", Play("SpeakBark(Guard_Bye)", "Dummy", 40));
+        Assert.Empty(DialogueManager.RunningCommands);
     }
 
     [Fact]
@@ -76,6 +82,11 @@ public class DialogueTests : SceneTest
         Frames(51);
         Assert.Empty(DialogueManager.RunningCommands);
         Assert.False(Talking("Guard"));
+
+        // No lip sync on the speaker, or no such sound: the command still ends.
+        Play("MAPlaySoundWithLipSync(Guard_Hello, Dummy)", "Guard", 60);
+        Assert.Contains("no sound group named 'Nope'", Play("MAPlaySoundWithLipSync(Nope, Guard)"));
+        Assert.Empty(DialogueManager.RunningCommands);
     }
 
     [Fact]

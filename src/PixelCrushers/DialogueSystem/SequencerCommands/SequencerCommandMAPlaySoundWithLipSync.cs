@@ -26,8 +26,14 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                 {
                     // Full volume, default pitch, and a 0.2 second delay before the sound starts.
                     PlaySoundResult result = MasterAudio.PlaySound3DAtVector3(title, subject.position, 1f, null, 0.2f);
+                    // A null result means nothing played, so the command stops at once.
+                    if (result == null)
+                    {
+                        Stop();
+                        return;
+                    }
                     SalsaLipSyncBridge bridge = subject.GetComponent<SalsaLipSyncBridge>();
-                    bridge.Play(result.ActingVariation);
+                    if (bridge != null) bridge.Play(result.ActingVariation);
                     // Stop is deferred until the clip ends, so the sequence waits for the whole
                     // line.
                     result.ActingVariation.SoundFinished += () =>
@@ -38,7 +44,8 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                 else
                 {
                     PlaySoundResult result = MasterAudio.PlaySound3DAtVector3(title, Vector3.zero, 1f, null, 0.2f);
-                    result.ActingVariation.SoundFinished += () =>
+                    if (result == null) Stop();
+                    else result.ActingVariation.SoundFinished += () =>
                     {
                         Stop();
                     };

@@ -30,7 +30,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                     if (result != null)
                     {
                         SalsaLipSyncBridge bridge = speaker.GetComponent<SalsaLipSyncBridge>();
-                        bridge.Play(result.ActingVariation);
+                        if (bridge != null) bridge.Play(result.ActingVariation);
 
                         // The command lasts as long as the voice clip.
                         result.ActingVariation.SoundFinished += () =>

@@ -29,7 +29,7 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
                     if (result != null)
                     {
                         SalsaLipSyncBridge bridge = speaker.GetComponent<SalsaLipSyncBridge>();
-                        bridge.Play(result.ActingVariation);
+                        if (bridge != null) bridge.Play(result.ActingVariation);
 
                         result.ActingVariation.SoundFinished += () =>
                         {
