@@ -111,8 +111,8 @@ public class PlayerBreathController : MonoBehaviour
 				// Player will start taking damage when his air/breath is over.
 				if (m_remainingBreath <= 0.0f)
 				{
-					// Stays set until the swim ends or restarts. RestoreAir raises remaining
-					// breath but does not clear this flag.
+					// Stays set until the swim ends or restarts, or RestoreAir or SetAirSupply
+					// gives air back.
 					m_isOutOfBreath = true;
 					m_damageElapsedTime = 0.0f;
 				}
@@ -161,6 +161,7 @@ public class PlayerBreathController : MonoBehaviour
 		// and 50, the player gains 15 seconds, up to 30.
 		m_remainingBreath += ( m_breathDuration * ( Mathf.Clamp( percentage, 0, 100 ) / 100.0f ) );
 		m_remainingBreath = Mathf.Clamp( m_remainingBreath, 0.0f, m_breathDuration );
+		if (m_remainingBreath > 0.0f) m_isOutOfBreath = false;
 	}
 
 	/// <summary>
@@ -173,6 +174,7 @@ public class PlayerBreathController : MonoBehaviour
 		// it.
 		m_remainingBreath = ( Mathf.Clamp01( airSupply ) ) * m_breathDuration;
 		m_savedAirSupply = m_remainingBreath;
+		if (m_remainingBreath > 0.0f) m_isOutOfBreath = false;
 	}
 
 	/// <summary>

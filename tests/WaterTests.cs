@@ -233,6 +233,17 @@ public class WaterTests : SceneTest
         Frames(30);
         Assert.Equal(health - 2 * tick, Player.Character.Health);
 
+        // Air given back ends the drowning, and the meter runs down again.
+        Breath.RestoreAir(50);
+        Frames(60);
+        Assert.Equal(health - 2 * tick, Player.Character.Health);
+        Assert.InRange(Find<UnityEngine.UI.Image>("UI/Interface/BreathMeter/Fill").fillAmount, 0.25f, 0.35f);
+        Frames(125);
+        Assert.Equal(health - 3 * tick, Player.Character.Health);
+        Breath.SetAirSupply(0.5f);
+        Frames(60);
+        Assert.Equal(health - 3 * tick, Player.Character.Health);
+
         // A set supply is where the next dive starts.
         SwimMotor.DesiredDepth = -1.2f;
         Frames(30);
