@@ -72,6 +72,11 @@ public class HorseSwimmingStarter : MonoBehaviour {
 
     public void OnWaterVolumeExit(WaterVolume volume) {
         if (m_waterVolume == volume) {
+            // Leaving the volume while deep in it also leaves the deep water.
+            if (m_isInDeepWater) {
+                m_isInDeepWater = false;
+                m_horseController.OnDeepWaterExit(m_waterVolume);
+            }
             m_waterVolume = null;
             // enable gallop again without resetting anything else
             m_horseController.SetGallopEnabled(true);

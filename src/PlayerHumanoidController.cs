@@ -245,6 +245,12 @@ public class PlayerHumanoidController : PlayerController
         // Exits from a volume other than the tracked one are ignored.
         if (m_waterVolume == volume)
         {
+            // Leaving the volume while deep in it also leaves the deep water.
+            if (m_isInDeepWater)
+            {
+                m_isInDeepWater = false;
+                CurrentClass.controller.OnDeepWaterExit(m_waterVolume);
+            }
             SendMessage("OnCharacterExitWater", SendMessageOptions.DontRequireReceiver);
             m_waterVolume = null;
         }

@@ -190,6 +190,14 @@ public class HorseTests : SceneTest
         Assert.Equal(0f, HorsePosition.y, 3);
         Assert.Equal(1, probe.Exited);
         Assert.True(Horse.CanGallop);
+
+        // Put onto the ground while swimming: out of the lake, out of the water.
+        GameScene.Player.transform.position = new Vector3(30f, 0f, 0f);
+        Frames(200);
+        Assert.Equal(HorseState.Swimming, Horse.State);
+        Horse.RootTransform.position = new Vector3(10f, 0f, 0f);
+        Frames(2);
+        Assert.Equal(HorseState.Exploration, Horse.State);
     }
 
     [Fact]

@@ -202,6 +202,11 @@ public class WaterTests : SceneTest
         MoveTo(30f, -1.25f);
         Frames(1);
         Assert.Equal(PlayerState.Swimming, Motion.State);
+
+        // Put onto the ground while deep: out of the lake, out of the water.
+        MoveTo(10f, 0f);
+        Frames(2);
+        Assert.Equal(PlayerState.Exploration, Motion.State);
     }
 
     [Fact]
