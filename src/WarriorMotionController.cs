@@ -78,7 +78,7 @@ public class WarriorMotionController : PlayerMotionController
 	{
 		get
 		{
-			return this.PlayerClass.shield != null && this.PlayerClass.weapon.IsMeleeWeapon && !this.PlayerClass.weapon.dualWield && !this.PlayerClass.weapon.twoHanded;
+			return this.PlayerClass.shield != null && this.PlayerClass.weapon != null && this.PlayerClass.weapon.IsMeleeWeapon && !this.PlayerClass.weapon.dualWield && !this.PlayerClass.weapon.twoHanded;
 		}
 	}
 
@@ -125,7 +125,8 @@ public class WarriorMotionController : PlayerMotionController
 		this.Animator.SetFloat("DodgeVertical", 0f);
 		this.Animator.SetBool("IsWeaponEquipped", this.IsWeaponEquipped);
 		this.Animator.SetInteger("WeaponType", this.WeaponType);
-		// Outside combat, the block value and the layer 1 weight are zeroed.
+		// Outside combat, the blocking flag, the block value and the layer 1 weight are zeroed.
+		this.m_isBlocking = false;
 		this.Animator.SetFloat("Block", 0f);
 		this.Animator.SetLayerWeight(1, 0f);
 		bool flag2 = !base.PlayerController.IsControllable;

@@ -83,6 +83,20 @@ public class MotionTests : SceneTest
         Assert.True(Anim.GetBool("Dodge"));
         Assert.Equal(-1f, Anim.GetFloat("DodgeHorizontal"));
         Assert.False(Motion.IsJumping);
+
+        // Still holding Block when the weapon is put away: no longer blocking.
+        InputManager.SetAxis("Horizontal", 0f);
+        InputManager.SetButton("Block", true);
+        Frames(160);
+        Assert.Equal(PlayerState.Exploration, Motion.State);
+        Assert.False(Player.Character.IsBlocking);
+        InputManager.SetButton("Block", false);
+
+        // A shield and no weapon in combat.
+        Unsheathe(null);
+        Player.CurrentClass.ClearEquippedItem(PlayerEquipSlotType.Weapon);
+        Capture(() => Frames(2));
+        Assert.Equal(0f, Anim.GetFloat("Block"));
     }
 
     [Fact]
