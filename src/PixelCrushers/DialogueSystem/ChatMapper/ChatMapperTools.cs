@@ -32,7 +32,10 @@ namespace PixelCrushers.DialogueSystem.ChatMapper {
             XmlSerializer serializer = new XmlSerializer(typeof(ChatMapperProject));
             // Uses the same reader settings as the TextAsset overload, so both paths parse the XML
             // the same way.
-            return serializer.Deserialize(XmlReader.Create(new StreamReader(filename), CreateReaderSettings())) as ChatMapperProject;
+            using (StreamReader streamReader = new StreamReader(filename))
+            using (XmlReader xmlReader = XmlReader.Create(streamReader, CreateReaderSettings())) {
+                return serializer.Deserialize(xmlReader) as ChatMapperProject;
+            }
         }
 
         /// <summary>
