@@ -11,8 +11,7 @@ public class WarriorMotionController : PlayerMotionController
 		{
 			// Saving needs the animator's Saving_Allowed flag. With no animator, the game cannot
 			// be saved.
-			bool flag = this.Animator != null && this.Animator.GetBool("Saving_Allowed");
-			return flag;
+			return this.Animator != null && this.Animator.GetBool("Saving_Allowed");
 		}
 	}
 
@@ -41,33 +40,25 @@ public class WarriorMotionController : PlayerMotionController
 	{
 		get
 		{
-			bool flag = this.PlayerClass.weapon != null && this.PlayerClass.weapon.IsMeleeWeapon;
-			int result;
-			if (flag)
+			if (this.PlayerClass.weapon != null && this.PlayerClass.weapon.IsMeleeWeapon)
 			{
-				bool twoHanded = this.PlayerClass.weapon.twoHanded;
-				if (twoHanded)
+				if (this.PlayerClass.weapon.twoHanded)
 				{
-					result = 2;
+					return 2;
+				}
+				else if (this.PlayerClass.weapon.dualWield)
+				{
+					return 1;
 				}
 				else
 				{
-					bool dualWield = this.PlayerClass.weapon.dualWield;
-					if (dualWield)
-					{
-						result = 1;
-					}
-					else
-					{
-						result = 0;
-					}
+					return 0;
 				}
 			}
 			else
 			{
-				result = -1;
+				return -1;
 			}
-			return result;
 		}
 	}
 
@@ -95,18 +86,13 @@ public class WarriorMotionController : PlayerMotionController
 
 	protected override void UpdateAnimatorExploration()
 	{
-		float axis = InputManager.GetAxis("Horizontal");
-		float axis2 = InputManager.GetAxis("Vertical");
-		float axisRaw = InputManager.GetAxisRaw("Horizontal");
-		float axisRaw2 = InputManager.GetAxisRaw("Vertical");
-		bool flag = !base.PlayerController.IsControllable;
-		if (flag)
+		float horizontal = InputManager.GetAxis("Horizontal");
+		float vertical = InputManager.GetAxis("Vertical");
+		float horizontalRaw = InputManager.GetAxisRaw("Horizontal");
+		float verticalRaw = InputManager.GetAxisRaw("Vertical");
+		if (!base.PlayerController.IsControllable)
 		{
-			float num = 0f;
-			axisRaw2 = num;
-			axisRaw = num;
-			axis2 = num;
-			axis = num;
+			verticalRaw = horizontalRaw = vertical = horizontal = 0f;
 		}
 		this.AnimResetTrigger("SwapWeapons");
 		this.AnimResetTrigger("Jump");
@@ -115,9 +101,9 @@ public class WarriorMotionController : PlayerMotionController
 		this.AnimResetTrigger("Attack");
 		this.AnimResetTrigger("Kick");
 		this.AnimResetTrigger("CastSkill");
-		this.Animator.SetFloat("MoveHorizontal", axis);
-		this.Animator.SetFloat("MoveVertical", axis2);
-		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(axisRaw * axisRaw + axisRaw2 * axisRaw2));
+		this.Animator.SetFloat("MoveHorizontal", horizontal);
+		this.Animator.SetFloat("MoveVertical", vertical);
+		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(horizontalRaw * horizontalRaw + verticalRaw * verticalRaw));
 		this.Animator.SetFloat("FallDistance", this.CheckFallDistance());
 		this.Animator.SetBool("IsJumping", this.IsJumping);
 		this.Animator.SetBool("IsGrounded", this.IsGrounded);
@@ -129,41 +115,33 @@ public class WarriorMotionController : PlayerMotionController
 		this.m_isBlocking = false;
 		this.Animator.SetFloat("Block", 0f);
 		this.Animator.SetLayerWeight(1, 0f);
-		bool flag2 = !base.PlayerController.IsControllable;
-		if (!flag2)
+		if (base.PlayerController.IsControllable)
 		{
-			bool buttonDown = InputManager.GetButtonDown("JumpDodgeKick");
-			if (buttonDown)
+			if (InputManager.GetButtonDown("JumpDodgeKick"))
 			{
 				this.Jump();
 			}
-			bool buttonDown2 = InputManager.GetButtonDown("Skill_0");
-			if (buttonDown2)
+			if (InputManager.GetButtonDown("Skill_0"))
 			{
 				this.CastSkill(0);
 			}
-			bool buttonDown3 = InputManager.GetButtonDown("Skill_1");
-			if (buttonDown3)
+			if (InputManager.GetButtonDown("Skill_1"))
 			{
 				this.CastSkill(1);
 			}
-			bool buttonDown4 = InputManager.GetButtonDown("Skill_2");
-			if (buttonDown4)
+			if (InputManager.GetButtonDown("Skill_2"))
 			{
 				this.CastSkill(2);
 			}
-			bool buttonDown5 = InputManager.GetButtonDown("Skill_3");
-			if (buttonDown5)
+			if (InputManager.GetButtonDown("Skill_3"))
 			{
 				this.CastSkill(3);
 			}
-			bool flag3 = InputManager.GetButtonDown("Attack") && this.PlayerClass.weapon != null;
-			if (flag3)
+			if (InputManager.GetButtonDown("Attack") && this.PlayerClass.weapon != null)
 			{
 				this.UnsheatheWeapon();
 			}
-			bool buttonDown6 = InputManager.GetButtonDown("QuickSwapWeapons");
-			if (buttonDown6)
+			if (InputManager.GetButtonDown("QuickSwapWeapons"))
 			{
 				this.OnQuickSwapWeapons();
 			}
@@ -174,43 +152,37 @@ public class WarriorMotionController : PlayerMotionController
 	protected override void UpdateAnimatorCombat()
 	{
 		base.UpdateAnimatorCombat();
-		float axis = InputManager.GetAxis("Horizontal");
-		float axis2 = InputManager.GetAxis("Vertical");
-		float axisRaw = InputManager.GetAxisRaw("Horizontal");
-		float axisRaw2 = InputManager.GetAxisRaw("Vertical");
+		float horizontal = InputManager.GetAxis("Horizontal");
+		float vertical = InputManager.GetAxis("Vertical");
+		float horizontalRaw = InputManager.GetAxisRaw("Horizontal");
+		float verticalRaw = InputManager.GetAxisRaw("Vertical");
 		// This is recomputed from scratch every combat frame, so it stays false when there is no
 		// control.
 		this.m_isBlocking = false;
-		bool flag = !base.PlayerController.IsControllable;
-		if (flag)
+		if (!base.PlayerController.IsControllable)
 		{
-			float num = 0f;
-			axisRaw2 = num;
-			axisRaw = num;
-			axis2 = num;
-			axis = num;
+			verticalRaw = horizontalRaw = vertical = horizontal = 0f;
 		}
 		// A sign flip on either axis zeroes raw input for one frame. For example, last (1,0) then
 		// (-1,0) gives (0,0), so the magnitude drops to zero and the next frame starts a fresh
 		// walk angle.
-		bool flag2 = this.m_lastRawInput.x > 0f && axisRaw < 0f || (this.m_lastRawInput.x < 0f && axisRaw > 0f) || (this.m_lastRawInput.y > 0f && axisRaw2 < 0f) || (this.m_lastRawInput.y < 0f && axisRaw2 > 0f);
-		if (flag2)
+		if (this.m_lastRawInput.x > 0f && horizontalRaw < 0f || (this.m_lastRawInput.x < 0f && horizontalRaw > 0f) || (this.m_lastRawInput.y > 0f && verticalRaw < 0f) || (this.m_lastRawInput.y < 0f && verticalRaw > 0f))
 		{
-			axisRaw = (axisRaw2 = 0f);
+			horizontalRaw = verticalRaw = 0f;
 		}
-		float num2 = Mathf.Sqrt(axisRaw * axisRaw + axisRaw2 * axisRaw2);
+		float inputMagnitude = Mathf.Sqrt(horizontalRaw * horizontalRaw + verticalRaw * verticalRaw);
 		// This must run before m_lastRawInput is stored and before InputMagnitude is written,
 		// because it compares against the animator's value from the previous frame.
-		this.UpdateWalkAngle(num2, axisRaw, axisRaw2);
-		this.m_lastRawInput.Set(axisRaw, axisRaw2);
+		this.UpdateWalkAngle(inputMagnitude, horizontalRaw, verticalRaw);
+		this.m_lastRawInput.Set(horizontalRaw, verticalRaw);
 		this.AnimResetTrigger("SwapWeapons");
 		this.AnimResetTrigger("Kick");
 		this.AnimResetTrigger("CastSkill");
 		this.AnimResetTrigger("Jump");
 		this.AnimResetTrigger("Dodge");
-		this.Animator.SetFloat("MoveHorizontal", axis);
-		this.Animator.SetFloat("MoveVertical", axis2);
-		this.Animator.SetFloat("InputMagnitude", num2);
+		this.Animator.SetFloat("MoveHorizontal", horizontal);
+		this.Animator.SetFloat("MoveVertical", vertical);
+		this.Animator.SetFloat("InputMagnitude", inputMagnitude);
 		this.Animator.SetFloat("FallDistance", this.CheckFallDistance());
 		this.Animator.SetBool("IsJumping", this.IsJumping);
 		this.Animator.SetBool("IsGrounded", this.IsGrounded);
@@ -219,19 +191,15 @@ public class WarriorMotionController : PlayerMotionController
 		this.Animator.SetBool("IsRightLegUp", this.m_leftFoot.position.y < this.m_rightFoot.position.y);
 		this.Animator.SetBool("IsWeaponEquipped", this.IsWeaponEquipped);
 		this.Animator.SetInteger("WeaponType", this.WeaponType);
-		bool flag3 = !base.PlayerController.IsControllable;
-		if (!flag3)
+		if (base.PlayerController.IsControllable)
 		{
-			bool buttonDown = InputManager.GetButtonDown("JumpDodgeKick");
-			if (buttonDown)
+			if (InputManager.GetButtonDown("JumpDodgeKick"))
 			{
-				bool flag4 = axisRaw > 0f || axisRaw < 0f || axisRaw2 < 0f;
-				if (flag4)
+				if (horizontalRaw > 0f || horizontalRaw < 0f || verticalRaw < 0f)
 				{
-					bool flag5 = !this.Animator.GetBool("IsDodging");
-					if (flag5)
+					if (!this.Animator.GetBool("IsDodging"))
 					{
-						this.Animator.SetFloat("DodgeHorizontal", axisRaw);
+						this.Animator.SetFloat("DodgeHorizontal", horizontalRaw);
 						this.Animator.SetFloat("DodgeVertical", 0f);
 						this.AnimSetTrigger("Dodge");
 					}
@@ -241,11 +209,9 @@ public class WarriorMotionController : PlayerMotionController
 					this.Jump();
 				}
 			}
-			bool isKeyboardConfigurationActive = MobileInputAdapter.IsKeyboardConfigurationActive;
-			if (isKeyboardConfigurationActive)
+			if (MobileInputAdapter.IsKeyboardConfigurationActive)
 			{
-				bool buttonDown2 = InputManager.GetButtonDown("Attack");
-				if (buttonDown2)
+				if (InputManager.GetButtonDown("Attack"))
 				{
 					this.AnimSetTrigger("Attack");
 					this.m_lastAttackTime = TimeManager.time;
@@ -257,11 +223,9 @@ public class WarriorMotionController : PlayerMotionController
 				// With hold input, releasing before m_minHoldTimeToBlock attacks and holding
 				// longer blocks. With 0.25, releasing at 0.2 s attacks, while holding 0.3 s blocks
 				// from 0.25 s on and releasing then does not attack.
-				bool button = InputManager.GetButton("AttackHold");
-				if (button)
+				if (InputManager.GetButton("AttackHold"))
 				{
-					bool flag6 = !this.m_isAttackButtonDown;
-					if (flag6)
+					if (!this.m_isAttackButtonDown)
 					{
 						this.m_isAttackButtonDown = true;
 						this.m_attackHoldStartTime = TimeManager.time;
@@ -269,12 +233,10 @@ public class WarriorMotionController : PlayerMotionController
 				}
 				else
 				{
-					bool isAttackButtonDown = this.m_isAttackButtonDown;
-					if (isAttackButtonDown)
+					if (this.m_isAttackButtonDown)
 					{
 						this.m_isAttackButtonDown = false;
-						bool flag7 = TimeManager.time - this.m_attackHoldStartTime < this.m_minHoldTimeToBlock;
-						if (flag7)
+						if (TimeManager.time - this.m_attackHoldStartTime < this.m_minHoldTimeToBlock)
 						{
 							this.AnimSetTrigger("Attack");
 							this.m_lastAttackTime = TimeManager.time;
@@ -283,15 +245,14 @@ public class WarriorMotionController : PlayerMotionController
 				}
 				this.m_isBlocking = (this.CanBlock && this.m_isAttackButtonDown && TimeManager.time - this.m_attackHoldStartTime >= this.m_minHoldTimeToBlock);
 			}
-			bool canBlock = this.CanBlock;
-			if (canBlock)
+			if (this.CanBlock)
 			{
-				float num3 = this.m_isBlocking ? 1f : 0f;
+				float block = this.m_isBlocking ? 1f : 0f;
 				// Lerp with t = m_blockSpeed * deltaTime closes a fixed share of the gap each
 				// frame. For example, 10 at 0.02 s moves 20% toward the target, and a t of 1 or
 				// more snaps straight to it.
-				num3 = Mathf.Lerp(this.Animator.GetFloat("Block"), num3, this.m_blockSpeed * TimeManager.deltaTime);
-				this.Animator.SetFloat("Block", num3);
+				block = Mathf.Lerp(this.Animator.GetFloat("Block"), block, this.m_blockSpeed * TimeManager.deltaTime);
+				this.Animator.SetFloat("Block", block);
 				// The shield layer weight comes from the animator's ShieldWeight curve.
 				this.Animator.SetLayerWeight(1, this.Animator.GetFloat("ShieldWeight"));
 			}
@@ -300,33 +261,27 @@ public class WarriorMotionController : PlayerMotionController
 				this.Animator.SetFloat("Block", 0f);
 				this.Animator.SetLayerWeight(1, 0f);
 			}
-			bool buttonDown3 = InputManager.GetButtonDown("Skill_0");
-			if (buttonDown3)
+			if (InputManager.GetButtonDown("Skill_0"))
 			{
 				this.CastSkill(0);
 			}
-			bool buttonDown4 = InputManager.GetButtonDown("Skill_1");
-			if (buttonDown4)
+			if (InputManager.GetButtonDown("Skill_1"))
 			{
 				this.CastSkill(1);
 			}
-			bool buttonDown5 = InputManager.GetButtonDown("Skill_2");
-			if (buttonDown5)
+			if (InputManager.GetButtonDown("Skill_2"))
 			{
 				this.CastSkill(2);
 			}
-			bool buttonDown6 = InputManager.GetButtonDown("Skill_3");
-			if (buttonDown6)
+			if (InputManager.GetButtonDown("Skill_3"))
 			{
 				this.CastSkill(3);
 			}
-			bool flag8 = !base.PlayerController.IsInCombat && base.PlayerController.IsInCombatStance && TimeManager.time >= this.m_lastAttackTime + base.PlayerController.SheatheWeaponDelay;
-			if (flag8)
+			if (!base.PlayerController.IsInCombat && base.PlayerController.IsInCombatStance && TimeManager.time >= this.m_lastAttackTime + base.PlayerController.SheatheWeaponDelay)
 			{
 				this.SheatheWeapon();
 			}
-			bool buttonDown7 = InputManager.GetButtonDown("QuickSwapWeapons");
-			if (buttonDown7)
+			if (InputManager.GetButtonDown("QuickSwapWeapons"))
 			{
 				this.OnQuickSwapWeapons();
 			}
@@ -334,22 +289,19 @@ public class WarriorMotionController : PlayerMotionController
 		}
 	}
 
-	private void UpdateWalkAngle(float im, float rh, float rv)
+	private void UpdateWalkAngle(float inputMagnitude, float horizontalRaw, float verticalRaw)
 	{
-		float @float = this.Animator.GetFloat("InputMagnitude");
+		float lastInputMagnitude = this.Animator.GetFloat("InputMagnitude");
 		// The angle is frozen while the current or next layer 0 state is tagged WalkTransition.
-		bool flag = !this.Animator.GetCurrentAnimatorStateInfo(0).IsTag("WalkTransition");
-		if (flag)
+		if (!this.Animator.GetCurrentAnimatorStateInfo(0).IsTag("WalkTransition"))
 		{
-			bool flag2 = !this.Animator.GetNextAnimatorStateInfo(0).IsTag("WalkTransition");
-			if (flag2)
+			if (!this.Animator.GetNextAnimatorStateInfo(0).IsTag("WalkTransition"))
 			{
 				// When movement has just started, the current input is taken first so the angle
 				// uses the new direction. Otherwise it uses the previous frame's input.
-				bool flag3 = im > 0f && @float <= 0f;
-				if (flag3)
+				if (inputMagnitude > 0f && lastInputMagnitude <= 0f)
 				{
-					this.m_lastRawInput.Set(rh, rv);
+					this.m_lastRawInput.Set(horizontalRaw, verticalRaw);
 					this.Animator.SetFloat("WalkAngle", this.GetWalkAngle());
 				}
 				else
@@ -366,17 +318,14 @@ public class WarriorMotionController : PlayerMotionController
 	/// </summary>
 	private float GetWalkAngle()
 	{
-		bool flag = this.m_lastRawInput.x < 0f;
-		float result;
-		if (flag)
+		if (this.m_lastRawInput.x < 0f)
 		{
-			result = -Vector2.Angle(this.m_lastRawInput.normalized, Vector2.up);
+			return -Vector2.Angle(this.m_lastRawInput.normalized, Vector2.up);
 		}
 		else
 		{
-			result = Vector2.Angle(this.m_lastRawInput.normalized, Vector2.up);
+			return Vector2.Angle(this.m_lastRawInput.normalized, Vector2.up);
 		}
-		return result;
 	}
 
 	protected override void UnsheatheWeapon()
@@ -387,8 +336,7 @@ public class WarriorMotionController : PlayerMotionController
 
 	public override void OnPlayerClassChanged()
 	{
-		bool flag = this.Animator != null;
-		if (flag)
+		if (this.Animator != null)
 		{
 			this.Animator.SetInteger("WeaponType", this.WeaponType);
 		}
@@ -398,8 +346,7 @@ public class WarriorMotionController : PlayerMotionController
 
 	public override void OnClassWeaponChanged(EquipableItem weapon)
 	{
-		bool flag = this.Animator != null;
-		if (flag)
+		if (this.Animator != null)
 		{
 			this.Animator.SetInteger("WeaponType", this.WeaponType);
 		}
@@ -409,8 +356,7 @@ public class WarriorMotionController : PlayerMotionController
 	protected override void OnReadyToSwapWeapons()
 	{
 		base.OnReadyToSwapWeapons();
-		bool canSwapWeapons = base.PlayerController.CanSwapWeapons;
-		if (canSwapWeapons)
+		if (base.PlayerController.CanSwapWeapons)
 		{
 			this.m_lastAttackTime = TimeManager.time;
 		}
@@ -420,8 +366,7 @@ public class WarriorMotionController : PlayerMotionController
 	{
 		base.OnSynchroniseWithOpponentAttack(clipID);
 		// A parry is attempted only while blocking with a loadout that can block.
-		bool flag = this.CanBlock && this.m_isBlocking;
-		if (flag)
+		if (this.CanBlock && this.m_isBlocking)
 		{
 			base.StartCoroutine(this.AttempToParry(clipID));
 		}
@@ -439,15 +384,13 @@ public class WarriorMotionController : PlayerMotionController
 		yield return null;
 		yield return null;
 		this.AnimResetTrigger("Parry");
-		yield break;
 	}
 
 	public override void OnHitByAttack(AttackHitInfo hitInfo)
 	{
 		// A hit that lands during a parry is dropped through ResetSyncedHit instead of going
 		// through normal hit handling.
-		bool @bool = this.Animator.GetBool("IsParrying");
-		if (@bool)
+		if (this.Animator.GetBool("IsParrying"))
 		{
 			this.ResetSyncedHit();
 		}
@@ -463,14 +406,12 @@ public class WarriorMotionController : PlayerMotionController
 	/// </summary>
 	private void OnParryingStart()
 	{
-		bool flag = this.m_hitbox != null;
-		if (flag)
+		if (this.m_hitbox != null)
 		{
-			BlockStatus component = this.PlayerClass.weaponModels[0].GetComponent<BlockStatus>();
-			bool flag2 = component != null;
-			if (flag2)
+			BlockStatus blockStatus = this.PlayerClass.weaponModels[0].GetComponent<BlockStatus>();
+			if (blockStatus != null)
 			{
-				this.m_hitbox.BlockStatus = component;
+				this.m_hitbox.BlockStatus = blockStatus;
 			}
 		}
 	}
@@ -480,11 +421,9 @@ public class WarriorMotionController : PlayerMotionController
 	/// </summary>
 	private void OnParryingEnd()
 	{
-		bool flag = this.m_hitbox != null;
-		if (flag)
+		if (this.m_hitbox != null)
 		{
-			bool flag2 = this.PlayerClass.shieldModel != null;
-			if (flag2)
+			if (this.PlayerClass.shieldModel != null)
 			{
 				this.m_hitbox.BlockStatus = this.PlayerClass.shieldModel.GetComponent<BlockStatus>();
 			}
