@@ -11,12 +11,9 @@ public class RangerMotionController : PlayerMotionController
 	{
 		get
 		{
-			bool flag = this.Animator != null;
-			if (flag)
+			if (this.Animator != null)
 			{
-				bool @bool = this.Animator.GetBool("Saving_AllowedBase");
-				bool bool2 = this.Animator.GetBool("Saving_AllowedAttack");
-				return @bool && bool2;
+				return this.Animator.GetBool("Saving_AllowedBase") && this.Animator.GetBool("Saving_AllowedAttack");
 			}
 			return false;
 		}
@@ -46,25 +43,18 @@ public class RangerMotionController : PlayerMotionController
 	{
 		get
 		{
-			bool flag = this.PlayerClass.weapon != null && this.PlayerClass.weapon.type == EquipableType.Rifle;
-			int result;
-			if (flag)
+			if (this.PlayerClass.weapon != null && this.PlayerClass.weapon.type == EquipableType.Rifle)
 			{
-				result = 1;
+				return 1;
+			}
+			else if (this.PlayerClass.weapon != null && this.PlayerClass.weapon.type == EquipableType.Bow)
+			{
+				return 0;
 			}
 			else
 			{
-				bool flag2 = this.PlayerClass.weapon != null && this.PlayerClass.weapon.type == EquipableType.Bow;
-				if (flag2)
-				{
-					result = 0;
-				}
-				else
-				{
-					result = -1;
-				}
+				return -1;
 			}
-			return result;
 		}
 	}
 
@@ -77,20 +67,15 @@ public class RangerMotionController : PlayerMotionController
 
 	protected override void UpdateAnimatorExploration()
 	{
-		float axis = InputManager.GetAxis("Horizontal");
-		float axis2 = InputManager.GetAxis("Vertical");
-		float axisRaw = InputManager.GetAxisRaw("Horizontal");
-		float axisRaw2 = InputManager.GetAxisRaw("Vertical");
+		float horizontal = InputManager.GetAxis("Horizontal");
+		float vertical = InputManager.GetAxis("Vertical");
+		float horizontalRaw = InputManager.GetAxisRaw("Horizontal");
+		float verticalRaw = InputManager.GetAxisRaw("Vertical");
 		// Without control all axes read zero, so the animator settles to idle while the grounded
 		// and fall values keep updating.
-		bool flag = !base.PlayerController.IsControllable;
-		if (flag)
+		if (!base.PlayerController.IsControllable)
 		{
-			float num = 0f;
-			axisRaw2 = num;
-			axisRaw = num;
-			axis2 = num;
-			axis = num;
+			verticalRaw = horizontalRaw = vertical = horizontal = 0f;
 		}
 		this.m_aimController.IKWeight = 0f;
 		// Triggers are cleared every exploration frame so that none set earlier fires after a
@@ -102,9 +87,9 @@ public class RangerMotionController : PlayerMotionController
 		this.AnimResetTrigger("Attack");
 		this.AnimResetTrigger("Kick");
 		this.AnimResetTrigger("CastSkill");
-		this.Animator.SetFloat("MoveHorizontal", axis);
-		this.Animator.SetFloat("MoveVertical", axis2);
-		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(axisRaw * axisRaw + axisRaw2 * axisRaw2));
+		this.Animator.SetFloat("MoveHorizontal", horizontal);
+		this.Animator.SetFloat("MoveVertical", vertical);
+		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(horizontalRaw * horizontalRaw + verticalRaw * verticalRaw));
 		this.Animator.SetFloat("FallDistance", this.CheckFallDistance());
 		this.Animator.SetBool("IsJumping", this.IsJumping);
 		this.Animator.SetBool("IsGrounded", this.IsGrounded);
@@ -114,42 +99,34 @@ public class RangerMotionController : PlayerMotionController
 		this.Animator.SetBool("HasArrowInHand", base.PlayerController.HasArrowInHand);
 		this.Animator.SetInteger("WeaponType", this.WeaponType);
 		this.Animator.SetBool("IsQuiverEquipped", this.PlayerClass.quiver != null);
-		bool flag2 = !base.PlayerController.IsControllable;
-		if (!flag2)
+		if (base.PlayerController.IsControllable)
 		{
-			bool buttonDown = InputManager.GetButtonDown("JumpDodgeKick");
-			if (buttonDown)
+			if (InputManager.GetButtonDown("JumpDodgeKick"))
 			{
 				this.Jump();
 			}
-			bool buttonDown2 = InputManager.GetButtonDown("Skill_0");
-			if (buttonDown2)
+			if (InputManager.GetButtonDown("Skill_0"))
 			{
 				this.CastSkill(0);
 			}
-			bool buttonDown3 = InputManager.GetButtonDown("Skill_1");
-			if (buttonDown3)
+			if (InputManager.GetButtonDown("Skill_1"))
 			{
 				this.CastSkill(1);
 			}
-			bool buttonDown4 = InputManager.GetButtonDown("Skill_2");
-			if (buttonDown4)
+			if (InputManager.GetButtonDown("Skill_2"))
 			{
 				this.CastSkill(2);
 			}
-			bool buttonDown5 = InputManager.GetButtonDown("Skill_3");
-			if (buttonDown5)
+			if (InputManager.GetButtonDown("Skill_3"))
 			{
 				this.CastSkill(3);
 			}
 			// Outside combat, Attack only draws the weapon, and it needs a weapon to be assigned.
-			bool flag3 = InputManager.GetButtonDown("Attack") && this.PlayerClass.weapon != null;
-			if (flag3)
+			if (InputManager.GetButtonDown("Attack") && this.PlayerClass.weapon != null)
 			{
 				this.UnsheatheWeapon();
 			}
-			bool buttonDown6 = InputManager.GetButtonDown("QuickSwapWeapons");
-			if (buttonDown6)
+			if (InputManager.GetButtonDown("QuickSwapWeapons"))
 			{
 				this.OnQuickSwapWeapons();
 			}
@@ -159,18 +136,13 @@ public class RangerMotionController : PlayerMotionController
 	protected override void UpdateAnimatorCombat()
 	{
 		base.UpdateAnimatorCombat();
-		float axis = InputManager.GetAxis("Horizontal");
-		float axis2 = InputManager.GetAxis("Vertical");
-		float axisRaw = InputManager.GetAxisRaw("Horizontal");
-		float axisRaw2 = InputManager.GetAxisRaw("Vertical");
-		bool flag = !base.PlayerController.IsControllable;
-		if (flag)
+		float horizontal = InputManager.GetAxis("Horizontal");
+		float vertical = InputManager.GetAxis("Vertical");
+		float horizontalRaw = InputManager.GetAxisRaw("Horizontal");
+		float verticalRaw = InputManager.GetAxisRaw("Vertical");
+		if (!base.PlayerController.IsControllable)
 		{
-			float num = 0f;
-			axisRaw2 = num;
-			axisRaw = num;
-			axis2 = num;
-			axis = num;
+			verticalRaw = horizontalRaw = vertical = horizontal = 0f;
 		}
 		// Aim IK follows the animator's AimIKWeight curve in combat and is forced to zero
 		// everywhere else.
@@ -182,14 +154,13 @@ public class RangerMotionController : PlayerMotionController
 		this.AnimResetTrigger("Dodge");
 		// Held weapons use the IsAttacking bool instead of the trigger, so the trigger is cleared.
 		// With fists it stays set until the animator consumes it.
-		bool flag2 = this.PlayerClass.weapon.type != EquipableType.Fists;
-		if (flag2)
+		if (this.PlayerClass.weapon.type != EquipableType.Fists)
 		{
 			this.AnimResetTrigger("Attack");
 		}
-		this.Animator.SetFloat("MoveHorizontal", axis);
-		this.Animator.SetFloat("MoveVertical", axis2);
-		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(axisRaw * axisRaw + axisRaw2 * axisRaw2));
+		this.Animator.SetFloat("MoveHorizontal", horizontal);
+		this.Animator.SetFloat("MoveVertical", vertical);
+		this.Animator.SetFloat("InputMagnitude", Mathf.Sqrt(horizontalRaw * horizontalRaw + verticalRaw * verticalRaw));
 		this.Animator.SetFloat("FallDistance", this.CheckFallDistance());
 		this.Animator.SetBool("IsJumping", this.IsJumping);
 		this.Animator.SetBool("IsGrounded", this.IsGrounded);
@@ -197,21 +168,17 @@ public class RangerMotionController : PlayerMotionController
 		this.Animator.SetBool("HasArrowInHand", base.PlayerController.HasArrowInHand);
 		this.Animator.SetInteger("WeaponType", this.WeaponType);
 		this.Animator.SetBool("IsQuiverEquipped", this.PlayerClass.quiver != null);
-		bool flag3 = !base.PlayerController.IsControllable;
-		if (!flag3)
+		if (base.PlayerController.IsControllable)
 		{
-			bool buttonDown = InputManager.GetButtonDown("JumpDodgeKick");
-			if (buttonDown)
+			if (InputManager.GetButtonDown("JumpDodgeKick"))
 			{
 				// Sideways or backward input dodges, using only the horizontal axis. Forward-only
 				// input or no input jumps instead. A dodge already in progress prevents a new one.
-				bool flag4 = axisRaw > 0f || axisRaw < 0f || axisRaw2 < 0f;
-				if (flag4)
+				if (horizontalRaw > 0f || horizontalRaw < 0f || verticalRaw < 0f)
 				{
-					bool flag5 = !this.Animator.GetBool("IsDodging");
-					if (flag5)
+					if (!this.Animator.GetBool("IsDodging"))
 					{
-						this.Animator.SetFloat("DodgeHorizontal", axisRaw);
+						this.Animator.SetFloat("DodgeHorizontal", horizontalRaw);
 						this.Animator.SetFloat("DodgeVertical", 0f);
 						this.AnimSetTrigger("Dodge");
 					}
@@ -221,19 +188,15 @@ public class RangerMotionController : PlayerMotionController
 					this.Jump();
 				}
 			}
-			bool flag6 = this.PlayerClass.weapon.type != EquipableType.Fists;
-			if (flag6)
+			if (this.PlayerClass.weapon.type != EquipableType.Fists)
 			{
-				bool button = InputManager.GetButton("AttackHold");
-				if (button)
+				if (InputManager.GetButton("AttackHold"))
 				{
 					// This is latched so the quiver notice appears once per press, not on every
 					// held frame.
-					bool flag7 = !this.m_isAttackButtonDown;
-					if (flag7)
+					if (!this.m_isAttackButtonDown)
 					{
-						bool flag8 = this.PlayerClass.weapon.type == EquipableType.Bow && this.PlayerClass.quiver == null;
-						if (flag8)
+						if (this.PlayerClass.weapon.type == EquipableType.Bow && this.PlayerClass.quiver == null)
 						{
 							Beldavik.UI.UIInterface.Instance.PushNotification("You need to equip a quiver to fire arrows.");
 						}
@@ -241,8 +204,7 @@ public class RangerMotionController : PlayerMotionController
 					}
 					// An attack starts only from idle or walking states on layer 0. Holding keeps
 					// refreshing the attack time, which postpones sheathing.
-					bool flag9 = this.IsIdleOrMoving();
-					if (flag9)
+					if (this.IsIdleOrMoving())
 					{
 						this.Animator.SetBool("IsAttacking", true);
 					}
@@ -257,8 +219,7 @@ public class RangerMotionController : PlayerMotionController
 			}
 			else
 			{
-				bool buttonDown2 = InputManager.GetButtonDown("Attack");
-				if (buttonDown2)
+				if (InputManager.GetButtonDown("Attack"))
 				{
 					this.AnimSetTrigger("Attack");
 					this.m_lastAttackTime = TimeManager.time;
@@ -266,36 +227,30 @@ public class RangerMotionController : PlayerMotionController
 				this.Animator.SetBool("IsAttacking", false);
 				this.m_isAttackButtonDown = false;
 			}
-			bool buttonDown3 = InputManager.GetButtonDown("Skill_0");
-			if (buttonDown3)
+			if (InputManager.GetButtonDown("Skill_0"))
 			{
 				this.CastSkill(0);
 			}
-			bool buttonDown4 = InputManager.GetButtonDown("Skill_1");
-			if (buttonDown4)
+			if (InputManager.GetButtonDown("Skill_1"))
 			{
 				this.CastSkill(1);
 			}
-			bool buttonDown5 = InputManager.GetButtonDown("Skill_2");
-			if (buttonDown5)
+			if (InputManager.GetButtonDown("Skill_2"))
 			{
 				this.CastSkill(2);
 			}
-			bool buttonDown6 = InputManager.GetButtonDown("Skill_3");
-			if (buttonDown6)
+			if (InputManager.GetButtonDown("Skill_3"))
 			{
 				this.CastSkill(3);
 			}
 			// The weapon is sheathed once out of combat and SheatheWeaponDelay has passed since
 			// the last attack, draw, swap or class change. For example, delay 5 with the last
 			// attack at 10 sheathes at 15.
-			bool flag10 = !base.PlayerController.IsInCombat && base.PlayerController.IsInCombatStance && TimeManager.time >= this.m_lastAttackTime + base.PlayerController.SheatheWeaponDelay;
-			if (flag10)
+			if (!base.PlayerController.IsInCombat && base.PlayerController.IsInCombatStance && TimeManager.time >= this.m_lastAttackTime + base.PlayerController.SheatheWeaponDelay)
 			{
 				this.SheatheWeapon();
 			}
-			bool buttonDown7 = InputManager.GetButtonDown("QuickSwapWeapons");
-			if (buttonDown7)
+			if (InputManager.GetButtonDown("QuickSwapWeapons"))
 			{
 				this.OnQuickSwapWeapons();
 			}
@@ -316,8 +271,7 @@ public class RangerMotionController : PlayerMotionController
 
 	public override void OnPlayerClassChanged()
 	{
-		bool flag = this.Animator != null;
-		if (flag)
+		if (this.Animator != null)
 		{
 			this.Animator.SetInteger("WeaponType", this.WeaponType);
 		}
@@ -327,8 +281,7 @@ public class RangerMotionController : PlayerMotionController
 
 	public override void OnClassWeaponChanged(EquipableItem weapon)
 	{
-		bool flag = this.Animator != null;
-		if (flag)
+		if (this.Animator != null)
 		{
 			this.Animator.SetInteger("WeaponType", this.WeaponType);
 		}
@@ -337,8 +290,7 @@ public class RangerMotionController : PlayerMotionController
 
 	public override void OnDeepWaterEnter(WaterVolume volume)
 	{
-		bool flag = base.State == PlayerState.Combat;
-		if (flag)
+		if (base.State == PlayerState.Combat)
 		{
 			PlayerHumanoidController playerHumanoidController = base.PlayerController as PlayerHumanoidController;
 			playerHumanoidController.OnDrawBowStringEnd();
@@ -351,8 +303,7 @@ public class RangerMotionController : PlayerMotionController
 	protected override void OnReadyToSwapWeapons()
 	{
 		base.OnReadyToSwapWeapons();
-		bool canSwapWeapons = base.PlayerController.CanSwapWeapons;
-		if (canSwapWeapons)
+		if (base.PlayerController.CanSwapWeapons)
 		{
 			this.m_lastAttackTime = TimeManager.time;
 		}
@@ -362,8 +313,7 @@ public class RangerMotionController : PlayerMotionController
 	{
 		// EnterSwimming also sets Attack_EnterSwimming, and resetting it clears both, keeping the
 		// pair in step.
-		bool flag = name == "EnterSwimming";
-		if (flag)
+		if (name == "EnterSwimming")
 		{
 			this.Animator.SetTrigger("Attack_EnterSwimming");
 		}
@@ -372,8 +322,7 @@ public class RangerMotionController : PlayerMotionController
 
 	protected override void AnimResetTrigger(string name)
 	{
-		bool flag = name == "EnterSwimming";
-		if (flag)
+		if (name == "EnterSwimming")
 		{
 			this.Animator.ResetTrigger("Attack_EnterSwimming");
 		}
