@@ -71,8 +71,7 @@ public class PlayerSwimmingMotor : MonoBehaviour, IPlayerMotor
 
 	private void Start()
 	{
-		bool flag = this.m_characterController == null;
-		if (flag)
+		if (this.m_characterController == null)
 		{
 			this.m_characterController = GetComponent<CharacterController>();
 		}
@@ -82,8 +81,7 @@ public class PlayerSwimmingMotor : MonoBehaviour, IPlayerMotor
 
 	public void OnEnter()
 	{
-		bool flag = this.m_characterController != null;
-		if (flag)
+		if (this.m_characterController != null)
 		{
 			this.m_characterController.enabled = true;
 			this.m_characterController.radius = this.m_colliderRadius;
@@ -93,8 +91,7 @@ public class PlayerSwimmingMotor : MonoBehaviour, IPlayerMotor
 
 	public void OnExit()
 	{
-		bool flag = this.m_characterController != null;
-		if (flag)
+		if (this.m_characterController != null)
 		{
 			this.m_characterController.enabled = false;
 		}
@@ -105,25 +102,20 @@ public class PlayerSwimmingMotor : MonoBehaviour, IPlayerMotor
 		// A push is active only while the velocity is negative. Buoyancy adds to it each frame
 		// until it reaches zero; for example, -3 with buoyancy 6 lasts 0.5 s. Depth correction
 		// waits meanwhile.
-		bool flag = this.m_downwardVelocity < 0f;
-		if (flag)
+		if (this.m_downwardVelocity < 0f)
 		{
 			this.m_downwardVelocity += this.m_buoyancyForce * TimeManager.deltaTime;
-			float num = this.m_downwardVelocity * TimeManager.deltaTime;
-			this.Move(Vector3.up * num);
+			float moveAmount = this.m_downwardVelocity * TimeManager.deltaTime;
+			this.Move(Vector3.up * moveAmount);
 		}
-		else
+		else if (this.m_allowDepthCorrection)
 		{
-			bool allowDepthCorrection = this.m_allowDepthCorrection;
-			if (allowDepthCorrection)
-			{
-				float num2 = this.m_adjustmentForce * TimeManager.deltaTime;
-				// The step is capped at the remaining gap so it never overshoots. Force 2 at 0.02
-				// s allows 0.04, but a gap of 0.01 moves only 0.01.
-				num2 = Mathf.Min(num2, Mathf.Abs(this.DesiredDepth - this.RootTransform.position.y));
-				num2 *= Mathf.Sign(this.DesiredDepth - this.RootTransform.position.y);
-				this.Move(Vector3.up * num2);
-			}
+			float moveAmount = this.m_adjustmentForce * TimeManager.deltaTime;
+			// The step is capped at the remaining gap so it never overshoots. Force 2 at 0.02
+			// s allows 0.04, but a gap of 0.01 moves only 0.01.
+			moveAmount = Mathf.Min(moveAmount, Mathf.Abs(this.DesiredDepth - this.RootTransform.position.y));
+			moveAmount *= Mathf.Sign(this.DesiredDepth - this.RootTransform.position.y);
+			this.Move(Vector3.up * moveAmount);
 		}
 		this.IsGrounded = Physics.Raycast(this.RootTransform.position, Vector3.down, this.m_grounCheckOffset, this.m_groundMask, QueryTriggerInteraction.Ignore);
 	}
@@ -135,35 +127,28 @@ public class PlayerSwimmingMotor : MonoBehaviour, IPlayerMotor
 
 	public void MoveSimple(Vector3 deltaPosition)
 	{
-		bool flag = this.m_characterController != null;
-		if (flag)
+		if (this.m_characterController != null)
 		{
-			bool useNoCollsionMovement = this.UseNoCollsionMovement;
-			if (useNoCollsionMovement)
+			if (this.UseNoCollsionMovement)
 			{
 				// Transform.Translate moves in local space here, while CharacterController.Move
 				// takes world space.
 				this.m_characterController.transform.Translate(deltaPosition);
 			}
+			else if (this.m_characterController.enabled)
+			{
+				this.m_characterController.Move(deltaPosition);
+			}
 			else
 			{
-				bool enabled = this.m_characterController.enabled;
-				if (enabled)
-				{
-					this.m_characterController.Move(deltaPosition);
-				}
-				else
-				{
-					this.m_characterController.transform.Translate(deltaPosition);
-				}
+				this.m_characterController.transform.Translate(deltaPosition);
 			}
 		}
 	}
 
 	public void Rotate(Quaternion deltaRotation)
 	{
-		bool flag = this.m_characterController != null && this.m_characterController.enabled;
-		if (flag)
+		if (this.m_characterController != null && this.m_characterController.enabled)
 		{
 			this.RootTransform.rotation *= deltaRotation;
 		}
