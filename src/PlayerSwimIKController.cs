@@ -19,8 +19,7 @@ public class PlayerSwimIKController : MonoBehaviour
 	{
 		get
 		{
-			bool flag = m_animator == null;
-			if (flag)
+			if (m_animator == null)
 			{
 				m_animator = GetComponent<Animator>();
 			}
@@ -41,14 +40,11 @@ public class PlayerSwimIKController : MonoBehaviour
 
 	private void Update()
 	{
-		bool shouldUpdate = this.m_shouldUpdate;
-		if (shouldUpdate)
+		if (this.m_shouldUpdate)
 		{
-			bool isEnabled = this.m_isEnabled;
-			if (isEnabled)
+			if (this.m_isEnabled)
 			{
-				bool flag = this.Animator != null;
-				if (flag)
+				if (this.Animator != null)
 				{
 					// The animator curve drives the target only while the IsEnabled property is
 					// false. That property is separate from the m_isEnabled flag that Enable and
@@ -69,8 +65,7 @@ public class PlayerSwimIKController : MonoBehaviour
 				this.m_lookIK.solver.IKPositionWeight = Mathf.MoveTowards(this.m_lookIK.solver.IKPositionWeight, 0f, this.m_lookAtSmoothing * Time.deltaTime);
 				// Once faded out, the component is switched off and Update idles until Enable runs
 				// again.
-				bool flag2 = Mathf.Approximately(this.m_lookIK.solver.IKPositionWeight, 0f);
-				if (flag2)
+				if (Mathf.Approximately(this.m_lookIK.solver.IKPositionWeight, 0f))
 				{
 					this.m_lookIK.solver.IKPositionWeight = 0f;
 					this.m_lookIK.enabled = false;
