@@ -111,15 +111,15 @@ public class HorseManager : MonoBehaviour {
     }
 
     private IEnumerator SpawnBehindPlayer(HorseController horse) {
-        var m_playerController = PlayerController.GetInstance();
-        var m_mainCamera = m_playerController.Camera.transform;
+        var playerController = PlayerController.GetInstance();
+        var mainCamera = playerController.Camera.transform;
         var spawnPosition = Vector3.zero;
 
         var foundSpawnPoint = false;
         // With no navigation graphs, the navmesh pass is skipped entirely.
         var navMeshExists = RAIN.Navigation.NavigationManager.Instance.NavigationGraphs.Count > 0;
-        var playerPosition = m_playerController.transform.position;
-        var cameraPosition = m_mainCamera.position;
+        var playerPosition = playerController.transform.position;
+        var cameraPosition = mainCamera.position;
         cameraPosition.y = playerPosition.y;
         var cameraForward = playerPosition - cameraPosition;
         // Centre of the sample area, on the flat camera-to-player axis behind the camera. For
