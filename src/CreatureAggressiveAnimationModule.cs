@@ -31,8 +31,7 @@ public class CreatureAggressiveAnimationModule : CustomAIElement
         base.Post();
 
         Vector2 moveDirection = new Vector2(m_animator.GetFloat("MoveVertical"), m_animator.GetFloat("MoveHorizontal"));
-        float magnitude = moveDirection.magnitude;
-        float moveInput = magnitude;
+        float moveInput = moveDirection.magnitude;
         m_animator.SetFloat("MoveInput", moveInput);
         // Magnitude ignores component order; e.g. (0.06, 0.08) gives 0.1, which is not above the
         // threshold, so ShouldMove stays false.

@@ -126,7 +126,7 @@ public class PlayerBreathController : MonoBehaviour
 	{
 		// Uses the value saved by SetAirSupply, or else full breath. For example,
 		// SetAirSupply(0.5) with a duration of 30 starts the dive at 15 seconds.
-		m_remainingBreath = (float)( m_savedAirSupply ?? m_breathDuration );
+		m_remainingBreath = m_savedAirSupply ?? m_breathDuration;
 		m_isUnderWater = true;
 		m_isOutOfBreath = false;
 

@@ -18,8 +18,8 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
             {
                 if (DialogueDebug.LogInfo) Debug.Log(string.Format("{0}: Sequencer: MAPlaySound({1})", new System.Object[] { "Dialogue System", title }));
 
-                // The result is unused, and the command does not wait for the sound to end.
-                PlaySoundResult result = MasterAudio.PlaySound(title);
+                // The command does not wait for the sound to end.
+                MasterAudio.PlaySound(title);
             }
             else
             {
