@@ -12,15 +12,15 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands
 
         public void Start()
         {
-            float Timeout = GetParameterAsFloat(0);
+            float timeout = GetParameterAsFloat(0);
 
-            if (DialogueDebug.LogInfo) Debug.Log(string.Format("{0}: Sequencer: SetTimeout({1})", new System.Object[] { "Dialogue System", Timeout }));
+            if (DialogueDebug.LogInfo) Debug.Log(string.Format("{0}: Sequencer: SetTimeout({1})", new System.Object[] { "Dialogue System", timeout }));
 
             if (DialogueManager.DisplaySettings != null && DialogueManager.DisplaySettings.inputSettings != null)
             {
                 // Writes the shared display settings, so the value stays in effect for later
                 // response menus until it is set again.
-                DialogueManager.DisplaySettings.inputSettings.responseTimeout = Timeout;
+                DialogueManager.DisplaySettings.inputSettings.responseTimeout = timeout;
             }
 
             Stop();
